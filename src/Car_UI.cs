@@ -1,0 +1,64 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+public class CAR_UI : MonoBehaviour
+{
+    [SerializeField]
+    private Image imgArrow;
+
+    [SerializeField]
+    private TextMeshProUGUI txtNickName;
+
+    [SerializeField]
+    private CanvasGroup canvasGroup;
+
+    public void Arrow(bool enable)
+    {
+        // The check reads activeInHierarchy. While a parent is inactive, a call with false returns
+        // here and leaves this object's own active flag unchanged.
+        if (imgArrow.gameObject.activeInHierarchy == enable)
+            return;
+        imgArrow.gameObject.SetActive(enable);
+    }
+
+    public void NickName(bool enable)
+    {
+        if (txtNickName.gameObject.activeInHierarchy == enable)
+            return;
+        txtNickName.gameObject.SetActive(enable);
+    }
+
+    public void NickNameSet(string value)
+    {
+        txtNickName.text = value;
+    }
+
+    public void NickNameSetColor(Color value)
+    {
+        // Skips the assignment when the color is unchanged.
+        if (txtNickName.color == value)
+            return;
+        txtNickName.color = value;
+    }
+
+    public void ArrowSetColor(Color value)
+    {
+        if (imgArrow.color == value)
+            return;
+        imgArrow.color = value;
+    }
+
+    public void SetTransition(float value)
+    {
+        // CanvasGroup alpha spans 0 to 1.
+        canvasGroup.alpha = value;
+    }
+
+    public void Destroy()
+    {
+        // Resolves to UnityEngine.Object.Destroy, because this parameterless method cannot take an
+        // argument.
+        Destroy(gameObject);
+    }
+}

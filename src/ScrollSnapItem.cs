@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Holds one Image reference and nothing else.
+/// </summary>
+public class ScrollSnapItem : MonoBehaviour
+{
+    public Image img;
+}
