@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using JalleLix.Tools.Enum;
+using static JalleLix.Tools.Enum;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;

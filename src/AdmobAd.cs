@@ -1,9 +1,10 @@
 #pragma warning disable CS0414
 
-using JalleLix.GoogleFirebase.Admob;
+using JalleLix.GoogleFirebase;
+using static JalleLix.GoogleFirebase.Admob;
 using JalleLix.Tools;
-using JalleLix.Tools.App;
-using JalleLix.Tools.Enum;
+using static JalleLix.Tools.App;
+using static JalleLix.Tools.Enum;
 using GoogleMobileAds.Api;
 using System;
 using System.Collections;
@@ -118,7 +119,7 @@ public class AdmobAd : MonoBehaviour
         banner.OnAdClosed += OnBannerClosed;
         banner.OnAdLeavingApplication += OnBannerLeavingApplication;
 
-        banner.Load(force: false);
+        banner.Load(showOnLoad: false);
     }
 
     void InterstitialInit()
@@ -132,7 +133,7 @@ public class AdmobAd : MonoBehaviour
         interstitial.OnAdClosed += OnInterstitialsClosed;
         interstitial.OnAdLeavingApplication += OnInterstitialsLeavingApplication;
 
-        interstitial.Load(force: false);
+        interstitial.Load(showOnLoad: false);
     }
 
     void RewardedVideoInit()
@@ -149,7 +150,7 @@ public class AdmobAd : MonoBehaviour
         rewardedVideo.OnAdFailedToLoad += OnRewardedVideoFailedToLoad;
         rewardedVideo.OnAdLeavingApplication += OnRewardedVideoLeavingApplication;
 
-        rewardedVideo.Load(force: false);
+        rewardedVideo.Load(showOnLoad: false);
     }
 
     void NativeAdUnifiedInit()

@@ -1,4 +1,6 @@
 using GoogleMobileAds.Api;
+using JalleLix.GoogleFirebase;
+using static JalleLix.GoogleFirebase.Admob;
 using UnityEngine;
 using UnityEngine.UI;
 

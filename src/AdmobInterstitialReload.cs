@@ -1,4 +1,5 @@
-using JalleLix.Tools.Enum;
+using static JalleLix.Tools.Enum;
+using static JalleLix.GoogleFirebase.Admob;
 using RotaryHeart.Lib.SerializableDictionary;
 using System;
 using System.Collections;
@@ -17,7 +18,7 @@ public class AdmobInterstitialReload : MonoBehaviour
     [Serializable]
     public class Reload
     {
-        [Enum(typeof(Scenes))]
+        [JalleLix.Tools.Enum(typeof(Scenes))]
         public String scene;
         public float time;
     }

@@ -3,8 +3,8 @@ using System.IO;
 using System.Collections.Generic;
 using UnityEngine;
 using RotaryHeart.Lib.SerializableDictionary;
-using JalleLix.GoogleFirebase.Admob;
-using JalleLix.GoogleFirebase.Admob.Banner;
+using static JalleLix.GoogleFirebase.Admob;
+using static JalleLix.GoogleFirebase.Admob.Banner;
 using GoogleMobileAds.Api;
 
 public class AdmobSettings : ScriptableObject

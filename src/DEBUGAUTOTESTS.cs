@@ -1,3 +1,4 @@
+using static JalleLix.Tools.Enum;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
@@ -136,7 +137,7 @@ public class DEBUGAUTOTESTS : MonoBehaviour
         main.testAI = Activation.OFF;
 
         // Stop game
-        if (Game.SceneState == SCENESTATE.MENU)
+        if (Game.SceneState == Game.SCENE_STATE.MENU)
             UI_MENU.main.RunGame(false);
     }
 

@@ -62,7 +62,7 @@ public class StartPromo : MonoBehaviour {
         Debug.LogWarning ("Banner inited");
 
         // The banner is shown only in the menu state.
-        if (Game.SceneState != Game.STATE.MENU)
+        if (Game.SceneState != Game.SCENE_STATE.MENU)
             return;
 
         if (hasSessionView)

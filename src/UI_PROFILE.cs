@@ -250,10 +250,10 @@ public class UI_PROFILE : MonoBehaviour
     //-----------------------------------------------
     private void LoadValues()
     {
-        CLASSES.LoadIntValue(txtLevel, Currency.Level);
+        CLASSES.LoadIntValue(txtLevel, Currency.Level, 0.3f, 0.01f);
         //-----------------------------------------------
-        CLASSES.LoadIntValue(txtGamesValue, Statistics.GamesGet());
-        CLASSES.LoadIntValue(txtWinsValue, Statistics.WinsGet());
+        CLASSES.LoadIntValue(txtGamesValue, Statistics.GamesGet(), 0.3f, 0.01f);
+        CLASSES.LoadIntValue(txtWinsValue, Statistics.WinsGet(), 0.3f, 0.01f);
         txtNickName.text = Statistics.NickNameGet();
         txtPlaceValue.text = Statistics.PlaceAprGet().ToString("0.#");
         txtCarsValue.text = Statistics.CarsGet().ToString() + " / " + CONTENT.CARS.Count.ToString();

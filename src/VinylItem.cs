@@ -1,5 +1,5 @@
 using UnityEngine;
-using JalleLix.Tools.Enum;
+using static JalleLix.Tools.Enum;
 
 [System.Serializable]
 public class VinylItem

@@ -41,5 +41,11 @@ namespace JalleLix.Tools
         {
             public static readonly string[] items;
         }
+
+        public enum Activation
+        {
+            OFF,
+            ON
+        }
     }
 }

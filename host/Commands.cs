@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Turns typed commands into the player's input and reads back what is on screen. Objects are
+/// named by hierarchy path from a root ("Menu/UI_MENU/btnPlay"); a path may also start below the
+/// root when it is unique ("UI_MENU/btnPlay").
+/// </summary>
+public static class Commands {
+    public const float FrameTime = 1f / 30f;
+
+    public static string Help =
+        "tap PATH | type PATH TEXT | slide PATH VALUE | toggle PATH [on|off] | drag PATH DX DY | swipe DX DY |\n" +
+        "key KEYCODE | wait SECONDS | show [PATH] | find NAME | log [N] | online join NAME | online leave NAME | quit";
+
+    public static string Execute(string line) {
+        var parts = Split(line);
+        if (parts.Count == 0) return "";
+        var cmd = parts[0].ToLowerInvariant();
+        string arg(int i) { return i < parts.Count ? parts[i] : ""; }
+        float num(int i) { return float.Parse(arg(i), CultureInfo.InvariantCulture); }
+        try {
+            switch (cmd) {
+                case "tap": return Done(UIInput.Tap(Find(arg(1))), "tapped", arg(1));
+                case "type": return Done(UIInput.Type(Find(arg(1)), string.Join(" ", parts.Skip(2))), "typed into", arg(1));
+                case "slide": return Done(UIInput.SetValue(Find(arg(1)), num(2)), "slid", arg(1));
+                case "toggle": {
+                    var go = Find(arg(1));
+                    var toggle = go.GetComponent<UnityEngine.UI.Toggle>();
+                    if (toggle != null && arg(2) != "" && toggle.isOn == (arg(2) == "on")) return "toggle " + arg(1) + " already " + arg(2);
+                    return Done(UIInput.Tap(go), "toggled", arg(1));
+                }
+                case "drag": {
+                    var go = Find(arg(1));
+                    var from = UIInput.PointIn(go, 0.5f, 0.5f);
+                    return Done(UIInput.Drag(go, from, from + new Vector2(num(2), num(3)), 5, () => Step(1)), "dragged", arg(1));
+                }
+                case "swipe": return Swipe(num(1), num(2));
+                case "key": {
+                    Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), arg(1), true));
+                    Step(1);
+                    return "key " + arg(1);
+                }
+                case "wait": Wait(num(1)); return "waited " + arg(1) + " s";
+                case "show": return Show(arg(1) == "" ? null : Find(arg(1)));
+                case "find": return string.Join("\n", Runtime.LiveObjects().Where(g => g.name == arg(1)).Select(Path));
+                case "log": {
+                    int n = arg(1) == "" ? 20 : int.Parse(arg(1));
+                    return string.Join("\n", Debug.History.Skip(Math.Max(0, Debug.History.Count - n)));
+                }
+                case "online": return Online(arg(1), arg(2));
+                case "help": return Help;
+                case "quit": Runtime.QuitRequested = true; return "bye";
+                default: return "unknown command: " + cmd + "\n" + Help;
+            }
+        } catch (Exception e) {
+            return "error: " + e.Message;
+        }
+    }
+
+    static List<string> Split(string line) {
+        var list = new List<string>();
+        var sb = new StringBuilder();
+        bool quoted = false;
+        foreach (var ch in line.Trim()) {
+            if (ch == '"') { quoted = !quoted; continue; }
+            if (ch == ' ' && !quoted) { if (sb.Length > 0) { list.Add(sb.ToString()); sb.Clear(); } continue; }
+            sb.Append(ch);
+        }
+        if (sb.Length > 0) list.Add(sb.ToString());
+        return list;
+    }
+
+    public static void Step(int frames) { for (int i = 0; i < frames; i++) Runtime.Frame(FrameTime); }
+    public static void Wait(float seconds) { Runtime.Run(seconds, FrameTime); }
+
+    public static string Path(GameObject go) {
+        var names = new List<string>();
+        for (var t = go.transform; t != null; t = t.parent) names.Insert(0, t.name);
+        return string.Join("/", names);
+    }
+
+    public static GameObject Find(string path) {
+        var all = Runtime.LiveObjects().ToList();
+        var exact = all.Where(g => Path(g) == path).ToList();
+        if (exact.Count == 0) exact = all.Where(g => Path(g).EndsWith("/" + path)).ToList();
+        if (exact.Count == 0) throw new Exception("nothing at " + path);
+        return exact.FirstOrDefault(g => g.activeInHierarchy) ?? exact[0];
+    }
+
+    static string Done(bool ok, string what, string path) {
+        Step(1);
+        return ok ? what + " " + path : path + " does not take that input (hidden, blocked or disabled)";
+    }
+
+    static string Swipe(float dx, float dy) {
+        var start = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        const int steps = 5;
+        Input.mousePosition = start;
+        Input.Hold(KeyCode.Mouse0, true);
+        Input.touches.Add(new Touch { position = start, phase = TouchPhase.Began });
+        Step(1);
+        for (int i = 1; i <= steps; i++) {
+            var pos = start + new Vector2(dx * i / steps, dy * i / steps);
+            Input.touches[0] = new Touch { position = pos, deltaPosition = new Vector2(dx / steps, dy / steps), phase = TouchPhase.Moved, deltaTime = FrameTime };
+            Input.mousePosition = pos;
+            Step(1);
+        }
+        Input.touches[0] = new Touch { position = Input.mousePosition, phase = TouchPhase.Ended };
+        Input.Hold(KeyCode.Mouse0, false);
+        Step(1);
+        Input.touches.Clear();
+        return "swiped " + dx + " " + dy;
+    }
+
+    static string Online(string action, string name) {
+        switch (action) {
+            case "join": PhotonServer.JoinRemotePlayer(name); break;
+            case "leave": PhotonServer.LeaveRemotePlayer(name); break;
+            default: return "online join NAME | online leave NAME";
+        }
+        Step(2);
+        return "online " + action + " " + name;
+    }
+
+    /// <summary>Active objects with the texts, values and states a player sees.</summary>
+    public static string Show(GameObject under) {
+        var sb = new StringBuilder();
+        var roots = under != null ? new[] { under } : Runtime.Roots().ToArray();
+        foreach (var r in roots) ShowTree(r, sb);
+        return sb.ToString().TrimEnd();
+    }
+
+    static void ShowTree(GameObject go, StringBuilder sb) {
+        if (!go.activeInHierarchy) return;
+        var d = Describe(go);
+        if (d != null) sb.Append(Path(go)).Append(d).Append('\n');
+        foreach (Transform ch in go.transform) ShowTree(ch.gameObject, sb);
+    }
+
+    public static string Describe(GameObject go) {
+        var d = UIInput.Describe(go);
+        return d.Length == 0 ? null : " : " + d;
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Starts the game the way the Unity player does: reads the host settings, registers the assets
+/// and the three scenes in build order, and loads scene 0 ("Launcher").
+/// </summary>
+public static class HostSetup {
+    public static string BaseDir;
+
+    public static void Start(string settingsFile, Dictionary<string, string> overrides = null) {
+        Runtime.Reset();
+        BaseDir = Path.GetDirectoryName(Path.GetFullPath(settingsFile));
+        var settings = new Dictionary<string, string>();
+        foreach (var line in File.ReadAllLines(settingsFile)) {
+            var l = line.Trim();
+            if (l.Length == 0 || l.StartsWith("#") || !l.Contains("=")) continue;
+            var i = l.IndexOf('=');
+            settings[l.Substring(0, i).Trim()] = l.Substring(i + 1).Trim();
+        }
+        if (overrides != null) foreach (var kv in overrides) settings[kv.Key] = kv.Value;
+        foreach (var key in new[] { "PlayerPrefsFile", "DataPath", "StreamingAssetsPath", "WebRoot" })
+            if (settings.ContainsKey(key)) settings[key] = Path.GetFullPath(Path.Combine(BaseDir, settings[key]));
+        Runtime.Settings = settings;
+        PlayerPrefs.Reload();
+        LocalWeb.Start(Runtime.Setting("WebRoot", Path.Combine(BaseDir, "web")), Runtime.Setting("WebPrefix", "http://127.0.0.1:8765/"));
+        Content.Register();
+        Runtime.RegisterScene("Launcher", SceneLauncher.Build);
+        Runtime.RegisterScene("Menu", SceneMenu.Build);
+        Runtime.RegisterScene("Game", SceneGame.Build);
+        SceneManager.LoadScene(0);
+        Commands.Step(1);
+    }
+
+    public static void Stop() {
+        PlayerPrefs.Save();
+        LocalWeb.Stop();
+    }
+
+    /// <summary>Fills placeholders for what the scene's builder left unset, as a scene file would.</summary>
+    public static void Finish() {
+        Placeholders.Wire(Runtime.LiveObjects().Where(g => g.transform.parent == null && g.scene.buildIndex == Runtime.activeSceneIndex));
+    }
+}
