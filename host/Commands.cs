@@ -16,7 +16,8 @@ public static class Commands {
 
     public static string Help =
         "tap PATH | type PATH TEXT | slide PATH VALUE | toggle PATH [on|off] | drag PATH DX DY | swipe DX DY |\n" +
-        "key KEYCODE | wait SECONDS | show [PATH] | find NAME | log [N] | online join NAME | online leave NAME | quit";
+        "key KEYCODE [SECONDS] | wait SECONDS | later SECONDS | show [PATH] | find NAME | log [N] | online join NAME | online leave NAME | online drop | online refuse | online car NAME |\n" +
+        "app pause|resume|install PACKAGE | click X Y | scene NAME | " + AuthExample.Help + " | quit";
 
     public static string Execute(string line) {
         var parts = Split(line);
@@ -41,12 +42,22 @@ public static class Commands {
                     return Done(UIInput.Drag(go, from, from + new Vector2(num(2), num(3)), 5, () => Step(1)), "dragged", arg(1));
                 }
                 case "swipe": return Swipe(num(1), num(2));
+                case "click": {
+                    Input.mousePosition = new Vector3(num(1), Screen.height - num(2), 0f);
+                    Input.Press(KeyCode.Mouse0);
+                    Step(1);
+                    return "clicked " + arg(1) + " " + arg(2);
+                }
+                case "scene": UnityEngine.SceneManagement.SceneManager.LoadScene(arg(1)); Step(2); return "scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
                 case "key": {
-                    Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), arg(1), true));
+                    var k = (KeyCode)Enum.Parse(typeof(KeyCode), arg(1), true);
+                    if (arg(2) != "") { Input.Hold(k, true); Wait(num(2)); Input.Hold(k, false); Step(1); return "held " + arg(1) + " " + arg(2) + " s"; }
+                    Input.Press(k);
                     Step(1);
                     return "key " + arg(1);
                 }
                 case "wait": Wait(num(1)); return "waited " + arg(1) + " s";
+                case "later": RewardsClock.Later(num(1)); Step(1); return "came back " + arg(1) + " s later";
                 case "show": return Show(arg(1) == "" ? null : Find(arg(1)));
                 case "find": return string.Join("\n", Runtime.LiveObjects().Where(g => g.name == arg(1)).Select(Path));
                 case "log": {
@@ -54,6 +65,8 @@ public static class Commands {
                     return string.Join("\n", Debug.History.Skip(Math.Max(0, Debug.History.Count - n)));
                 }
                 case "online": return Online(arg(1), arg(2));
+                case "auth": return AuthExample.Run(arg(1), arg(2), arg(3));
+                case "app": return App(arg(1), arg(2));
                 case "help": return Help;
                 case "quit": Runtime.QuitRequested = true; return "bye";
                 default: return "unknown command: " + cmd + "\n" + Help;
@@ -122,10 +135,24 @@ public static class Commands {
         switch (action) {
             case "join": PhotonServer.JoinRemotePlayer(name); break;
             case "leave": PhotonServer.LeaveRemotePlayer(name); break;
-            default: return "online join NAME | online leave NAME";
+            case "drop": PhotonServer.DropConnection(); break;
+            case "refuse": PhotonServer.RefuseNextConnect(); break;
+            case "car": if (!SceneGame.RemoteCar(name)) return "no match for " + name; break;
+            default: return "online join NAME | online leave NAME | online drop | online refuse | online car NAME";
         }
         Step(2);
         return "online " + action + " " + name;
+    }
+
+    /// <summary>The player leaves the game (pause), comes back (resume) or installs another app on the phone.</summary>
+    static string App(string action, string name) {
+        switch (action) {
+            case "pause": case "resume": Runtime.Broadcast("OnApplicationPause", action == "pause"); break;
+            case "install": AndroidJavaObject.InstalledPackages.Add(name); break;
+            default: return "app pause | app resume | app install PACKAGE";
+        }
+        Step(1);
+        return ("app " + action + " " + name).Trim();
     }
 
     /// <summary>Active objects with the texts, values and states a player sees.</summary>
@@ -133,8 +160,19 @@ public static class Commands {
         var sb = new StringBuilder();
         var roots = under != null ? new[] { under } : Runtime.Roots().ToArray();
         foreach (var r in roots) ShowTree(r, sb);
+        // Ads are drawn by the ad SDK over the game, outside the scene.
+        if (under == null)
+            foreach (var b in GoogleMobileAds.Api.BannerView.Live.Where(b => b.Visible))
+                sb.Append("[banner ad ").Append(b.Size.Width).Append('x').Append(b.Size.Height).Append(' ').Append(b.Position).Append("]\n");
+        if (under == null) foreach (var g in GUI.Drawn) sb.Append(g).Append('\n');
+        // A scene object without UI: where it and its active children stand.
+        if (under != null && sb.Length == 0)
+            foreach (var t in under.GetComponentsInChildren<Transform>())
+                sb.Append(Path(t.gameObject)).Append(" : [at ").Append(V(t.position)).Append(" rot ").Append(V(t.eulerAngles)).Append(t.GetComponent<Light>() ? (t.GetComponent<Light>().enabled ? " light on" : " light off") : "").Append("]\n");
         return sb.ToString().TrimEnd();
     }
+
+    static string V(Vector3 v) { return string.Join(",", new[] { v.x, v.y, v.z }.Select(f => f.ToString("0.##", CultureInfo.InvariantCulture))); }
 
     static void ShowTree(GameObject go, StringBuilder sb) {
         if (!go.activeInHierarchy) return;

@@ -21,6 +21,7 @@ public static class Content {
     public static GameObject ContentVinyls, ContentRims;
 
     public static void Register() {
+        GameContent.Layers();
         Textures();
         foreach (var car in Cars) {
             var prefab = Car(car.id, car.name, new PointsCarValue(car.currency, car.price, car.level));
@@ -29,9 +30,7 @@ public static class Content {
         }
         foreach (var arena in Arenas)
             Runtime.RegisterBundleAsset(BundlePath + "arenas/" + arena.ToLowerInvariant() + ".prefab", Arena(arena));
-        var rate = Inspector.Asset("AndroidRateAppPanel", null, typeof(RectTransform), typeof(UI_RATE));
-        Placeholders.Wire(new[] { rate });
-        Runtime.RegisterResource("Prefabs/AndroidRateAppPanel", rate);
+        Runtime.RegisterResource("Prefabs/AndroidRateAppPanel", MenuMessages.RatePanel());
     }
 
     struct PointsCarValue {
@@ -134,12 +133,14 @@ public static class Content {
         lights.rearLights = new List<CarLight> { Inspector.Asset("RearLight", lights.transform, typeof(LensFlare), typeof(CarLight)).GetComponent<CarLight>() };
         Inspector.Set(car.GetComponent<EFFECTS>(), "lights", lights);
         Inspector.Asset("CAR_UI", t, typeof(CAR_UI));
+        GameContent.Car(car);
         Placeholders.Wire(new[] { car });
         return car;
     }
 
     static GameObject Arena(string name) {
         var arena = Inspector.Asset(name, null, typeof(ArenaManager));
+        GameContent.Arena(arena);
         Placeholders.Wire(new[] { arena });
         return arena;
     }

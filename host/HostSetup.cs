@@ -14,6 +14,10 @@ public static class HostSetup {
 
     public static void Start(string settingsFile, Dictionary<string, string> overrides = null) {
         Runtime.Reset();
+        PhotonServer.Reset();
+        // The project's quality levels (the game's LOW/MEDIUM/HIGH are 6-8); a new run starts at the last.
+        QualitySettings.names = new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra", "Mobile Low", "Mobile Medium", "Mobile High" };
+        QualitySettings.SetQualityLevel(QualitySettings.names.Length - 1);
         BaseDir = Path.GetDirectoryName(Path.GetFullPath(settingsFile));
         var settings = new Dictionary<string, string>();
         foreach (var line in File.ReadAllLines(settingsFile)) {
@@ -32,6 +36,7 @@ public static class HostSetup {
         Runtime.RegisterScene("Launcher", SceneLauncher.Build);
         Runtime.RegisterScene("Menu", SceneMenu.Build);
         Runtime.RegisterScene("Game", SceneGame.Build);
+        Runtime.RegisterScene("Samples", SceneSamples.Build);
         SceneManager.LoadScene(0);
         Commands.Step(1);
     }

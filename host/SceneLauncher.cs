@@ -7,7 +7,7 @@ using static Inspector;
 /// Scene 0: the persistent managers (kept by DontDestroyObject) and the bundle loader that opens
 /// the menu.
 /// </summary>
-public static class SceneLauncher {
+public static partial class SceneLauncher {
     public static void Build() {
         var core = Obj("CORE", null, typeof(DontDestroyObject));
         var t = core.transform;
@@ -76,6 +76,7 @@ public static class SceneLauncher {
         Set(msg, "grDecline", decline.gameObject.AddComponent<GraphicRaycaster>());
         Set(msg, "btnChecking", Button("btnChecking", window));
         window.gameObject.SetActive(false);
+        Legal(canvas);
 
         var debug = Obj("DEBUGMENU", canvas, typeof(DEBUGMENU)).GetComponent<DEBUGMENU>();
         Set(debug, "btnToggle", Button("btnToggle", debug.transform, "DEBUG"));
@@ -85,8 +86,20 @@ public static class SceneLauncher {
         Set(debug, "contentItems", items);
         Set(debug, "templateItem", Button("templateItem", items, ""));
 
+        // Each job's part of the scene (files host/Menu*.cs).
+        Messages(t, canvas);
+        Ads(t, canvas);
+        Play(t, canvas);
+        Rewards(t, canvas);
+        Debug(t, canvas);
         HostSetup.Finish();
     }
+
+    static partial void Messages(Transform core, Transform canvas);
+    static partial void Ads(Transform core, Transform canvas);
+    static partial void Play(Transform core, Transform canvas);
+    static partial void Rewards(Transform core, Transform canvas);
+    static partial void Debug(Transform core, Transform canvas);
 
     public static AudioClip Clip(string name, int seconds) {
         return AudioClip.Create(name, seconds * 44100, 2, 44100, false);

@@ -7,7 +7,7 @@ using static Inspector;
 /// Scene 1: the showroom with its camera and the menu windows on one canvas. Widgets the builder
 /// does not set are blank placeholders named after their fields.
 /// </summary>
-public static class SceneMenu {
+public static partial class SceneMenu {
     public static void Build() {
         Obj("CheckLevel", null, typeof(CheckLevel));
         Obj("CLASSES", null, typeof(CLASSES));
@@ -37,40 +37,33 @@ public static class SceneMenu {
         Obj("UI_PROFILE", canvas, typeof(UI_PROFILE));
         Obj("UI_CUSTOMIZATION", canvas, typeof(UI_CUSTOMIZATION));
         Market(canvas);
-        Obj("StartPromo", canvas, typeof(StartPromo));
 
+        // Each job's part of the scene (files host/Menu*.cs).
+        Showroom(menu, canvas);
+        Windows(canvas);
+        Messages(canvas);
+        Ads(canvas);
+        Customization(canvas);
+        Play(menu, canvas);
+        Rewards(canvas);
+        Debug(canvas);
+        Components(canvas);
         HostSetup.Finish();
     }
+
+    static partial void Showroom(UI_MENU menu, Transform canvas);
+    static partial void Windows(Transform canvas);
+    static partial void Messages(Transform canvas);
+    static partial void Ads(Transform canvas);
+    static partial void Customization(Transform canvas);
+    static partial void Play(UI_MENU menu, Transform canvas);
+    static partial void Rewards(Transform canvas);
+    static partial void Debug(Transform canvas);
+    static partial void Components(Transform canvas);
 
     static ButtonModesManager ModeButton(string name, Transform parent, string label) {
         var b = Obj(name, parent, typeof(RectTransform), typeof(ButtonModesManager)).GetComponent<ButtonModesManager>();
         Button("button", b.transform, label);
         return b;
-    }
-
-    static void Market(Transform canvas) {
-        var market = Obj("UI_MARKET", canvas, typeof(UI_MARKET)).GetComponent<UI_MARKET>();
-        var pnl = Panel("pnlMain", market.transform, typeof(UIWindow));
-        Set(market, "pnlMain", pnl.GetComponent<UIWindow>());
-        Set(market, "btnClose", Button("btnClose", pnl, "CLOSE"));
-        var content = Panel("Content", pnl);
-        Set(market, "contentGoods", content);
-        var template = Panel("templateGood", content);
-        Text("title", template);
-        Text("price", template);
-        Button("buy", template);
-        Set(market, "templateGood", template.gameObject);
-        var goods = Get(market, "goods");
-        goods.GetType().GetMethod("Clear").Invoke(goods, null);
-        foreach (var g in new[] { ("remove_ads", null), ("cash_small", new Points(CURRENCY.CASH, 10000)), ("coins_small", new Points(CURRENCY.COINS, 100)) }) {
-            var good = System.Activator.CreateInstance(goods.GetType().GetGenericArguments()[0]);
-            Set(good, "productID", g.Item1);
-            Set(good, "points", g.Item2);
-            goods.GetType().GetMethod("Add").Invoke(goods, new[] { good });
-        }
-        Billing.SetPrice("remove_ads", "$2.99");
-        Billing.SetPrice("cash_small", "$0.99");
-        Billing.SetPrice("coins_small", "$1.99");
-        pnl.gameObject.SetActive(false);
     }
 }

@@ -474,6 +474,8 @@ public class AdmobAd : MonoBehaviour
     public static void RemoveAds()
     {
         IsAds = false;
+        if (banner != null)
+            banner.Hide();
     }
 
     public static bool IsAds

@@ -76,9 +76,8 @@ public class CLASSES : MonoBehaviour {
             int part = score / (int)(fullDuration / partDuration);
             int result = 0;
             while (Mathf.Abs(result) < Mathf.Abs(score)) {
-                // A zero step becomes +1, so small ranges still finish; a negative range below the
-                // tick count gets +1 and runs away from the target.
-                result += part == 0 ? 1 : part;
+                // A zero step becomes one unit towards the target, so small ranges still finish.
+                result += part == 0 ? (score > 0 ? 1 : -1) : part;
                 // Clamps the last step so the display ends exactly on scoreTo.
                 if (Mathf.Abs(result) > Mathf.Abs(score))
                     result = score;

@@ -71,7 +71,7 @@ public class DEBUGAUTOTESTS : MonoBehaviour
 
             case "Game":
                 // These handlers are added on every Game scene load and never removed here, so
-                // repeated loads may stack subscriptions.
+                // repeated loads may stack subscriptions; they act only while testing is on.
                 GameInit.OnLoadedCarSettings += OnLoadedCarSettings;
                 GameInit.OnStart += StartMatch;
                 GameInit.OnFinish += StopMatch;
@@ -143,18 +143,20 @@ public class DEBUGAUTOTESTS : MonoBehaviour
 
     void OnLoadedCarSettings()
     {
-        if (!RandomCar) return;
+        if (!TestAI || !RandomCar) return;
 
         GameInit.main.playerController.Customization.LoadRandom();
     }
 
     void StartMatch()
     {
+        if (!TestAI) return;
         GameInit.main.playerController.DerbyMode = true;
     }
 
     void StopMatch()
     {
+        if (!TestAI) return;
         ExecuteDelayed(() =>
         {
             // Accepting the finish screen returns to the menu, whose load starts the next match.

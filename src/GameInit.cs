@@ -150,6 +150,8 @@ public class GameInit : MonoBehaviour {
         playerTransform = car.transform;
         playerRigid = car.GetComponent<Rigidbody>();
         playerData = data;
+        // The dashboard and health bar show the followed car (RCCCarCamera moves them on).
+        car.restartDashBoard = car.enableBar = true;
         if (OnLoadedCarSettings != null)
             OnLoadedCarSettings();
         if (customization)

@@ -37,6 +37,11 @@ public class MESSAGE : MonoBehaviour {
         else { Destroy(this); }
     }
 
+    // Escape (the Android back button) in the menu asks to close the game.
+    void Update() {
+        if (Input.GetKeyDown(KeyCode.Escape) && CORE.InMenu) MsgExit();
+    }
+
     private void Create(MessageContainer message) {        
         // permanentMessage is private and only ever set to true, so once the update prompt is up,
         // later messages and Hide are ignored.

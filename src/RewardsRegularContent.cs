@@ -97,14 +97,15 @@ public class RewardsRegularContent : MonoBehaviour
         switch (reward.type)
         {
             case RewardRegularType.TIME:
-                // The time is saved before the count goes up, so the next wait uses the duration
-                // of the new step.
                 TimeSaved = NetworkTime.RealTime;
-                Activate(RewardRegularState.TIMER);
                 // ClaimReward runs before TimeRewardsCount++, so the payout uses the old count:
                 // the third claim pays 3 * startReward.
                 ClaimReward();
                 TimeRewardsCount++;
+                // After the count goes up, so the card shows the next multiplier and the badge
+                // counts the new wait.
+                Activate(RewardRegularState.TIMER);
+                RewardsDaily.instance.CheckRewardsCount();
                 break;
             case RewardRegularType.AD:
                 break;
@@ -115,7 +116,6 @@ public class RewardsRegularContent : MonoBehaviour
     public void ClaimReward()
     {
         Debug.Log("Congratulations\nEarned " + RewardValue + "$");
-        RewardsDaily.instance.CheckRewardsCount();
     }
 
     private int RewardValue
@@ -133,9 +133,9 @@ public class RewardsRegularContent : MonoBehaviour
         }
         set
         {
-            // The count is clamped to the last step, so the waits grow 5 min, 10 min, 30 min, then
-            // stay at 1 h.
-            PlayerPrefs.SetInt(keyRewardTimeCount, value < Durations.Length ? value : Durations.Length - 1);
+            // The count is clamped past the last step, so the waits after each claim grow 5 min,
+            // 10 min, 30 min, then stay at 1 h.
+            PlayerPrefs.SetInt(keyRewardTimeCount, value <= Durations.Length ? value : Durations.Length);
         }
     }
     private static TimeSpan[] Durations
@@ -156,7 +156,7 @@ public class RewardsRegularContent : MonoBehaviour
     {
         // Returns 1 when the reward can be claimed. With the count at 0, TimeSaved is never read,
         // which matters because the saved-time key is missing before the first claim.
-        return TimeRewardsCount == 0 || (TimeSaved.Add(Durations[TimeRewardsCount]) - (isOnline ? NetworkTime.RealTime : System.DateTime.UtcNow)).Ticks < 0 ? 1 : 0;
+        return TimeRewardsCount == 0 || (TimeSaved.Add(Durations[TimeRewardsCount - 1]) - (isOnline ? NetworkTime.RealTime : System.DateTime.UtcNow)).Ticks < 0 ? 1 : 0;
     }
     public TimeSpan CountTimer
     {
@@ -164,7 +164,7 @@ public class RewardsRegularContent : MonoBehaviour
         {
             // Reads the saved time, which throws if the key was never written; Init reads it only
             // after a claim has saved it.
-            TimeSpan timer = (TimeSaved.Add(Durations[TimeRewardsCount]) - NetworkTime.RealTime);
+            TimeSpan timer = (TimeSaved.Add(Durations[TimeRewardsCount - 1]) - NetworkTime.RealTime);
             return timer;
         }
     }

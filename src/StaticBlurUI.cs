@@ -58,12 +58,10 @@ public class StaticBlurUI : MonoBehaviour
 
     public void StopBlur()
     {
-        // Does nothing unless a blur was started through the camera path, so the dimmed fallback
-        // overlay stays on.
+        rawImage.enabled = false;
         if (blurNumerator == null) return;
 
         StopCoroutine(blurNumerator);
-        rawImage.enabled = false;
         rawImage.texture = null;
         Destroy(renderTexture);
         Debug.Log("Blur stopped");

@@ -33,4 +33,15 @@ public static class HostRun {
     }
 
     public static string Screen() { return Commands.Show(null); }
+
+    /// <summary>Runs frames, giving loopback HTTP real time, until done (false after ms).</summary>
+    public static bool Until(Func<bool> done, int ms = 3000) {
+        var end = DateTime.UtcNow.AddMilliseconds(ms);
+        while (!done()) {
+            if (DateTime.UtcNow > end) return false;
+            Commands.Step(1);
+            System.Threading.Thread.Sleep(2);
+        }
+        return true;
+    }
 }

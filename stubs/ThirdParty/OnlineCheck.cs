@@ -36,6 +36,9 @@ namespace Crosstales.OnlineCheck {
 
         static void Ensure() {
             if (instance) return;
+            // No live instance: a new player session (the host restarted the game) knows nothing yet.
+            known = null; running = null; nextCheck = 0; isEndlessMode = true;
+            statusChange = null; checkComplete = null; reachabilityChange = null;
             var go = new GameObject("OnlineCheck");
             instance = go.AddComponent<OnlineCheck>();
             DontDestroyOnLoad(go);
@@ -56,7 +59,8 @@ namespace Crosstales.OnlineCheck {
                 reachabilityChange?.Invoke(r);
                 Refresh();
             }
-            if (running != null && running.IsCompleted) {
+            // As UnityWebRequest.isDone: the answer from this machine gets up to half a second of real time.
+            if (running != null && (running.IsCompleted || running.Wait(500))) {
                 bool ok = running.Result;
                 running = null;
                 bool changed = known != ok;

@@ -60,6 +60,7 @@ public class RCCCarControllerV2 : MonoBehaviour {
         }
         if (skidSound) skidSound.volume = brakeInput > 0 && speed > 20f ? maxSoundVolume : 0f;
         if (restartDashBoard && SpeedText) SpeedText.text = Mathf.RoundToInt(speed).ToString();
+        if (p != null) HealthBarSystem((int)p.Health);
     }
 
     // The player's car (RCCCamManager's target) is driven by the keyboard (arrows/WASD) or the mobile pedals unless DerbyMode;

@@ -11,8 +11,11 @@ namespace UnityEngine.UI {
     }
 
     [RequireComponent(typeof(RectTransform))]
-    public class Selectable : UIBehaviour {
+    // Takes pointer down/up itself, as Unity's does, so a press on it never reaches a handler above it.
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler {
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
         public bool interactable { get; set; } = true;
         public Transition transition { get; set; } = Transition.ColorTint;
         public SpriteState spriteState { get; set; }

@@ -92,7 +92,7 @@ namespace UnityEngine.EventSystems {
             return true;
         }
 
-        // What go's enabled UI components show, e.g. "GO" [button], [toggle on], [slider 0.5], [input "abc"], [image star fill 0.3].
+        // What go's enabled UI components show (an animation during its first run), e.g. "GO" [button], [toggle on], [slider 0.5], [input "abc"], [image star fill 0.3].
         public static string Describe(GameObject go) {
             var parts = new List<string>();
             foreach (var c in go.GetComponents<Component>()) {
@@ -109,7 +109,11 @@ namespace UnityEngine.EventSystems {
                 else if (c is ScrollRect sr) s = "[scroll " + F(sr.horizontalNormalizedPosition) + "," + F(sr.verticalNormalizedPosition) + "]";
                 else if (c is Image im && (im.sprite != null || im.fillAmount < 1f))
                     s = "[image" + (im.sprite != null ? " " + im.sprite.name : "") + (im.fillAmount < 1f ? " fill " + F(im.fillAmount) : "") + "]";
-                else if (c is RawImage ri && ri.texture != null) s = "[rawimage " + ri.texture.name + "]";
+                else if (c is RawImage ri && (ri.texture != null || ri.color != Color.white))
+                    s = "[rawimage" + (ri.texture is RenderTexture rt ? " render " + rt.width + "x" + rt.height : ri.texture != null ? " " + ri.texture.name : "")
+                        + (ri.color != Color.white ? " color " + F(ri.color.r) + "," + F(ri.color.g) + "," + F(ri.color.b) + "," + F(ri.color.a) : "") + "]";
+                else if (c is UIUnitFrame_Bar bar) s = "[bar " + bar.value + "/" + bar.maxValue + "]";
+                else if (c is Animator an && an.stateName != null && an.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f) s = "[animation " + an.stateName + "]";
                 else if (c is CanvasGroup g && (g.alpha < 1f || !g.interactable || !g.blocksRaycasts))
                     s = "[group alpha " + F(g.alpha) + (g.interactable ? "" : " locked") + (g.blocksRaycasts ? "" : " passthrough") + "]";
                 if (s != null) parts.Add(s);

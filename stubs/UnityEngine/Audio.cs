@@ -1,4 +1,4 @@
-// Stand-in for Unity's audio (AudioSource, AudioClip, AudioListener): silent playback state timed by the simulated clock.
+// Stand-in for Unity's audio (AudioSource, AudioClip): silent playback state timed by the simulated clock.
 using System;
 
 namespace UnityEngine
@@ -13,19 +13,12 @@ namespace UnityEngine
             => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
     }
 
-    public class AudioListener : Behaviour
-    {
-        public static float volume = 1f;
-        public static bool pause;
-    }
-
     // Audio runs on unscaled time (Time.realtimeSinceStartup), as in Unity where timeScale does not slow sound.
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f, spatialBlend, minDistance = 1f, maxDistance = 500f, panStereo;
+        public float volume = 1f, pitch = 1f, minDistance = 1f;
         public bool loop, mute, playOnAwake = true;
-        public int priority = 128;
         enum State { Stopped, Playing, Paused }
         State state; bool touched; float pos, anchor, oneShotUntil; int startFrame = -1;
 
@@ -41,7 +34,6 @@ namespace UnityEngine
             if (pos >= len && Time.frameCount != startFrame) { if (loop && len > 0f) pos %= len; else { state = State.Stopped; pos = 0f; } }
         }
         public bool isPlaying { get { Sync(); return isActiveAndEnabled && (state == State.Playing || Time.realtimeSinceStartup < oneShotUntil); } }
-        public float time { get { Sync(); return pos; } set { Sync(); pos = value; } }
         public void Play() { Sync(); touched = true; state = State.Playing; pos = 0f; anchor = Time.realtimeSinceStartup; startFrame = Time.frameCount; }
         public void Stop() { Sync(); touched = true; state = State.Stopped; pos = 0f; oneShotUntil = 0f; }
         public void Pause() { Sync(); touched = true; if (state == State.Playing) state = State.Paused; }

@@ -53,11 +53,12 @@ namespace UnityEngine {
 
         public static void Reset() {
             foreach (var o in objects.ToList()) { o.destroyed = true; foreach (var c in o.components) c.destroyed = true; }
-            objects.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); operations.Clear(); frameHooks.Clear();
+            objects.Clear(); version++; coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); operations.Clear(); frameHooks.Clear();
             scenes.Clear(); sceneBuilders.Clear(); resources.Clear(); bundleAssets.Clear();
             pendingLoad = null; building = null; activeSceneIndex = -1; fixedAccumulator = 0; QuitRequested = false;
             SceneManager.ClearEvents();
             Time.Reset();
+            Debug.History.Clear();
             Input.EndFrame();
         }
 
@@ -81,6 +82,8 @@ namespace UnityEngine {
             Resume(c => Ready(c));
             foreach (var op in operations.ToList()) if (op.isDone) { operations.Remove(op); op.RaiseCompleted(); }
             foreach (var b in Behaviours()) if (b.started && b.isActiveAndEnabled) Call(b, "LateUpdate");
+            GUI.Drawn.Clear();
+            foreach (var b in Behaviours()) if (b.started && b.isActiveAndEnabled && FindMethod(b.GetType(), "OnGUI") != null) Call(b, "OnGUI");
             Resume(c => c.Wait is WaitForEndOfFrame);
             foreach (var d in pendingDestroy.ToList()) if (d.Key <= Time.time) { pendingDestroy.Remove(d); DestroyNow(d.Value); }
             Input.EndFrame();
@@ -88,13 +91,14 @@ namespace UnityEngine {
         }
 
         public static void Run(float seconds, float dt = 1f / 30f) {
-            for (float t = 0; t < seconds - 1e-5f; t += dt) Frame(dt);
+            for (int i = 0, n = (int)Math.Round(seconds / dt); i < n; i++) Frame(dt);
         }
         #endregion
 
         #region Objects
         internal static void Register(GameObject go) {
             objects.Add(go);
+            version++;
             if (go.isAsset) return;
             go.sceneIndex = activeSceneIndex < 0 ? 0 : activeSceneIndex;
             if (building != null) building.Add(go);
@@ -103,8 +107,12 @@ namespace UnityEngine {
             if (go.sceneIndex == DontDestroyScene) return new Scene("DontDestroyOnLoad", -1);
             return new Scene(SceneName(go.sceneIndex), go.sceneIndex);
         }
+        static int version, cachedVersion = -1;
+        static List<MonoBehaviour> cached;
         static List<MonoBehaviour> Behaviours() {
-            var list = new List<MonoBehaviour>();
+            if (cachedVersion == version) return cached;
+            cachedVersion = version;
+            var list = cached = new List<MonoBehaviour>();
             foreach (var go in objects.ToList())
                 if (!go.destroyed && !go.isAsset)
                     foreach (var c in go.components.ToList()) if (c is MonoBehaviour mb && !mb.destroyed) list.Add(mb);
@@ -112,6 +120,7 @@ namespace UnityEngine {
         }
 
         internal static void Added(Component c) {
+            version++;
             var go = c.gameObject;
             if (go.isAsset || (building != null && building.Contains(go))) return;
             if (go.activeInHierarchy && c is MonoBehaviour mb) Wake(mb);
@@ -137,6 +146,7 @@ namespace UnityEngine {
         internal static void ScheduleDestroy(Object o, float t) { pendingDestroy.Add(new KeyValuePair<float, Object>(Time.time + t, o)); }
         internal static void DestroyNow(Object o) {
             if (o.destroyed) return;
+            version++;
             var go = o as GameObject;
             if (go != null) {
                 if (go.activeInHierarchy) Deactivating(go);
@@ -220,8 +230,7 @@ namespace UnityEngine {
             var w = c.Wait;
             if (w == null) return c.Frame < Time.frameCount;
             if (w is WaitForFixedUpdate || w is WaitForEndOfFrame) return false;
-            if (w is WaitForSeconds s) return Time.time >= c.WaitStart + s.seconds - 1e-5f;
-            if (w is WaitForSecondsRealtime r) return Time.realtimeSinceStartup >= c.WaitStart + r.waitTime - 1e-5f;
+            if (w is WaitForSeconds s) return Time.timeD >= c.WaitStart + s.seconds - 1e-4;
             if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
             if (w is AsyncOperation op) return op.isDone;
             if (w is Coroutine co) return co.Done;
@@ -246,7 +255,7 @@ namespace UnityEngine {
                 if (y is IEnumerator e2) { c.Stack.Push(e2); continue; }
                 c.Wait = y;
                 c.Frame = Time.frameCount;
-                c.WaitStart = y is WaitForSecondsRealtime ? Time.realtimeSinceStartup : Time.time;
+                c.WaitStart = Time.timeD;
                 if (y is AsyncOperation op && !op.isDone) Track(op);
                 return;
             }
@@ -260,7 +269,7 @@ namespace UnityEngine {
         static void CancelInvokesOf(GameObject go) { invokes.RemoveAll(i => i.Owner.gameObject == (object)go); }
         static void RunInvokes() {
             foreach (var i in invokes.ToList()) {
-                if (i.At > Time.time + 1e-5f || !invokes.Contains(i)) continue;
+                if (i.At > Time.time + 1e-4f || !invokes.Contains(i)) continue;
                 if (i.Rate > 0) i.At += i.Rate; else invokes.Remove(i);
                 if (i.Owner && i.Owner.isActiveAndEnabled) Call(i.Owner, i.Name);
             }
@@ -320,7 +329,7 @@ namespace UnityEngine {
             foreach (var c in src.components.Skip(1)) {
                 var cc = (Component)Activator.CreateInstance(c.GetType());
                 cc.gameObject = go;
-                go.components.Add(cc);
+                go.components.Add(cc); version++;
                 map[c] = cc;
                 if (c is Behaviour b) ((Behaviour)cc).SetEnabledSilently(b.enabled);
             }
@@ -386,7 +395,7 @@ namespace UnityEngine {
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal object Wait;
         internal int Frame;
-        internal float WaitStart;
+        internal double WaitStart;
         internal bool Done;
     }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
@@ -399,9 +408,9 @@ namespace UnityEngine {
         public void Reset() { }
     }
     public class WaitForSecondsRealtime : CustomYieldInstruction {
-        public float waitTime; float until;
-        public WaitForSecondsRealtime(float time) { waitTime = time; until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < until - 1e-5f; } }
+        public float waitTime; double until;
+        public WaitForSecondsRealtime(float time) { waitTime = time; until = Time.realD + time; }
+        public override bool keepWaiting { get { return Time.realD < until - 1e-4; } }
     }
     public sealed class WaitUntil : CustomYieldInstruction {
         readonly Func<bool> p; public WaitUntil(Func<bool> predicate) { p = predicate; }

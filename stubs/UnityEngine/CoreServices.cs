@@ -11,12 +11,14 @@ namespace UnityEngine {
         public static float fixedDeltaTime = 0.02f, timeScale = 1f, maximumDeltaTime = 0.3333f;
         public static int frameCount;
         internal static bool inFixed;
+        // Clocks are summed in double so that whole seconds of frames stay whole.
+        internal static double timeD, realD;
         internal static void Advance(float dt) {
             frameCount++;
-            unscaledDeltaTime = dt; unscaledTime += dt; realtimeSinceStartup += dt;
-            deltaTime = dt * timeScale; time += deltaTime; timeSinceLevelLoad += deltaTime; fixedTime = time;
+            unscaledDeltaTime = dt; unscaledTime += dt; realD += dt; realtimeSinceStartup = (float)realD;
+            deltaTime = dt * timeScale; timeD += (double)dt * timeScale; time = (float)timeD; timeSinceLevelLoad += deltaTime; fixedTime = time;
         }
-        internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = fixedTime = timeSinceLevelLoad = 0; timeScale = 1; frameCount = 0; }
+        internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = fixedTime = timeSinceLevelLoad = 0; timeD = realD = 0; timeScale = 1; frameCount = 0; }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }

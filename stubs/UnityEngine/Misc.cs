@@ -36,10 +36,6 @@ namespace UnityEngine
     public class RectOffset
     {
         public int left, right, top, bottom;
-        public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-        public int horizontal => left + right;
-        public int vertical => top + bottom;
     }
 
     public static class Social
@@ -51,11 +47,10 @@ namespace UnityEngine
 
     // Java calls answer default values; methods returning a Java object answer a proxy for it, so call chains work.
     // getLaunchIntentForPackage(id) answers an intent only for ids in InstalledPackages (set by host/tests).
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public static readonly List<string> InstalledPackages = new List<string>();
-        public readonly string javaClass;
-        public AndroidJavaObject(string className, params object[] args) { javaClass = className; }
+        public AndroidJavaObject(string className, params object[] args) { }
         static T Answer<T>(string member, object[] args)
         {
             if (member == "getLaunchIntentForPackage")
@@ -66,7 +61,6 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args) => Answer<T>(methodName, args);
         public T CallStatic<T>(string methodName, params object[] args) => Answer<T>(methodName, args);
         public T GetStatic<T>(string fieldName) => Answer<T>(fieldName, new object[0]);
-        public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject
     {

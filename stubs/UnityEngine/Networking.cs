@@ -11,7 +11,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler : IDisposable
     {
         internal byte[] bytes;
-        public byte[] data => bytes;
         public string text => bytes == null ? "" : Encoding.UTF8.GetString(bytes);
         public void Dispose() { }
     }
@@ -30,14 +29,14 @@ namespace UnityEngine.Networking
         static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
         Task task;
         CancellationTokenSource cts;
-        public string url;
-        public string method;
-        public int timeout;
+        readonly string url, method;
         public DownloadHandler downloadHandler;
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public Result result { get; private set; }
-        public bool isDone => task != null && task.IsCompleted;
+        // Unity's frames take real time, so an answer from this machine arrives within a frame or two; simulated frames
+        // take none, so a pending request is given up to half a second of real time when it is checked.
+        public bool isDone => task != null && (task.IsCompleted || task.Wait(500));
         public bool isNetworkError => result == Result.ConnectionError;
         public bool isHttpError => result == Result.ProtocolError;
 
@@ -47,7 +46,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (task != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be altered");
-            cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeout > 0 ? timeout : 10));
+            cts = new CancellationTokenSource(TimeSpan.FromSeconds(10));
             task = Run(cts.Token);
             return new UnityWebRequestAsyncOperation { webRequest = this };
         }
@@ -67,7 +66,7 @@ namespace UnityEngine.Networking
                     else result = Result.Success;
                 }
             }
-            catch (OperationCanceledException) { Fail(token.IsCancellationRequested && aborted ? "Request aborted" : "Request timeout"); }
+            catch (OperationCanceledException) { Fail(aborted ? "Request aborted" : "Request timeout"); }
             catch (HttpRequestException e) when (e.InnerException is SocketException se && se.SocketErrorCode == SocketError.HostNotFound) { Fail("Cannot resolve destination host"); }
             catch (HttpRequestException) { Fail("Cannot connect to destination host"); }
             catch (Exception) { Fail("Malformed URL"); }
@@ -75,7 +74,6 @@ namespace UnityEngine.Networking
         void Fail(string message) { error = message; result = Result.ConnectionError; responseCode = 0; }
 
         bool aborted;
-        public void Abort() { aborted = true; cts?.Cancel(); }
-        public void Dispose() { if (task != null && !task.IsCompleted) Abort(); downloadHandler?.Dispose(); }
+        public void Dispose() { if (task != null && !task.IsCompleted) { aborted = true; cts.Cancel(); } downloadHandler?.Dispose(); }
     }
 }

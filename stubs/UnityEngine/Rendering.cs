@@ -8,9 +8,8 @@ namespace UnityEngine
 {
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, BGRA32 = 14, RGBAFloat = 20 }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Shader : Object
     {
@@ -24,12 +23,11 @@ namespace UnityEngine
         Dictionary<string, object> props = new Dictionary<string, object>();
         HashSet<string> keywords = new HashSet<string>();
         public Shader shader;
-        public int renderQueue = -1;
         public Material() { props["_Color"] = Color.white; }
         public Material(Shader shader) : this() { this.shader = shader; name = shader != null ? shader.name : ""; }
         public Material(Material source)
         {
-            shader = source.shader; name = source.name; renderQueue = source.renderQueue;
+            shader = source.shader; name = source.name;
             props = new Dictionary<string, object>(source.props); keywords = new HashSet<string>(source.keywords);
         }
         T Get<T>(string n, T fallback) { object v; return props.TryGetValue(n, out v) && v is T t ? t : fallback; }
@@ -40,16 +38,11 @@ namespace UnityEngine
         public Color GetColor(string n) => Get(n, Color.clear);
         public void SetFloat(string n, float f) { props[n] = f; }
         public float GetFloat(string n) => Get(n, 0f);
-        public void SetInt(string n, int i) { props[n] = (float)i; }
-        public int GetInt(string n) => (int)Get(n, 0f);
-        public void SetVector(string n, Vector4 v) { props[n] = v; }
-        public Vector4 GetVector(string n) => Get(n, Vector4.zero);
         public void SetTexture(string n, Texture t) { props[n] = t; }
         public Texture GetTexture(string n) => Get<Texture>(n, null);
         public void EnableKeyword(string k) { keywords.Add(k); }
         public void DisableKeyword(string k) { keywords.Remove(k); }
         public bool IsKeywordEnabled(string k) => keywords.Contains(k);
-        public string[] shaderKeywords { get { return new List<string>(keywords).ToArray(); } set { keywords = new HashSet<string>(value ?? new string[0]); } }
     }
 
     public class Texture : Object
@@ -58,28 +51,21 @@ namespace UnityEngine
         public int width => w;
         public int height => h;
         public TextureWrapMode wrapMode;
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public int anisoLevel = 1;
     }
 
     public class Texture2D : Texture
     {
         Color[] px;
-        public TextureFormat format { get; private set; }
         public Texture2D() : this(1, 1) { }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height, format, mipChain, false) { }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) { w = width; h = height; this.format = format; px = new Color[width * height]; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) { w = width; h = height; px = new Color[width * height]; }
         int Wrap(int v, int n) => wrapMode == TextureWrapMode.Clamp ? Mathf.Clamp(v, 0, n - 1) : ((v % n) + n) % n;
         public Color GetPixel(int x, int y) => px[Wrap(y, h) * w + Wrap(x, w)];
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) px[y * w + x] = c; }
         public Color[] GetPixels() => (Color[])px.Clone();
         public void SetPixels(Color[] colors) { if (colors.Length != px.Length) throw new ArgumentException("Array size must be at least width*height"); Array.Copy(colors, px, px.Length); }
-        public Color32[] GetPixels32() => Array.ConvertAll(px, c => (Color32)c);
-        public void SetPixels32(Color32[] colors) => SetPixels(Array.ConvertAll(colors, c => (Color)c));
         public void Apply() { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
-        public bool Resize(int width, int height) { w = width; h = height; px = new Color[width * height]; return true; }
 
         // Decodes PNG (8-bit, non-interlaced) data into this texture and resizes it, as ImageConversion.LoadImage does.
         public bool LoadImage(byte[] data, bool markNonReadable = false)
@@ -129,7 +115,7 @@ namespace UnityEngine
                     }
                     var t = prev; prev = cur; cur = t;
                 }
-                w = iw; h = ih; px = outPx; format = TextureFormat.RGBA32;
+                w = iw; h = ih; px = outPx;
                 return true;
             }
             catch (Exception) { return false; }
@@ -140,12 +126,8 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public int depth;
-        bool created;
         public RenderTexture() : this(256, 256, 24) { }
         public RenderTexture(int width, int height, int depth) { w = width; h = height; this.depth = depth; }
-        public bool Create() { created = true; return true; }
-        public void Release() { created = false; }
-        public bool IsCreated() => created;
     }
 
     public class Sprite : Object
@@ -160,7 +142,6 @@ namespace UnityEngine
 
     public class Mesh : Object { }
     public class Font : Object { public Font() { } public Font(string name) { this.name = name; } }
-    public class Flare : Object { }
 
     public class MeshFilter : Component
     {
@@ -172,7 +153,6 @@ namespace UnityEngine
     {
         Material[] mats = new Material[0];
         public bool enabled = true;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
         public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; } }
         public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } set { mats = value == null ? new Material[0] : (Material[])value.Clone(); } }
         // Reading material(s) gives this renderer its own copies, as Unity does.
@@ -191,25 +171,19 @@ namespace UnityEngine
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
-    public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
+    public class SpriteRenderer : Renderer { public Sprite sprite; }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
+        public float fieldOfView = 60f, nearClipPlane = 0.3f, orthographicSize = 5f;
         public bool orthographic;
         public Rect rect = new Rect(0, 0, 1, 1);
         public RenderTexture targetTexture;
-        public int cullingMask = -1;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+        // The first enabled camera on an active object tagged MainCamera.
         public static Camera main { get { foreach (var c in FindObjectsOfType<Camera>()) if (c.CompareTag("MainCamera")) return c; return null; } }
-        public static Camera[] allCameras => FindObjectsOfType<Camera>();
         float TargetW => targetTexture != null ? targetTexture.width : Screen.width;
         float TargetH => targetTexture != null ? targetTexture.height : Screen.height;
         public Rect pixelRect => new Rect(rect.x * TargetW, rect.y * TargetH, rect.width * TargetW, rect.height * TargetH);
-        public int pixelWidth => (int)pixelRect.width;
-        public int pixelHeight => (int)pixelRect.height;
         public float aspect => pixelRect.height > 0 ? pixelRect.width / pixelRect.height : 1f;
         // Half extents of the view at distance 1 (perspective) or absolute (orthographic).
         Vector2 Half(float z) { float hh = orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); return new Vector2(hh * aspect, hh); }
@@ -224,8 +198,6 @@ namespace UnityEngine
             var l = new Vector3(((s.x - pr.x) / pr.width * 2f - 1f) * h.x, ((s.y - pr.y) / pr.height * 2f - 1f) * h.y, s.z);
             return transform.position + transform.rotation * l;
         }
-        public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); var pr = pixelRect; return new Vector3((s.x - pr.x) / pr.width, (s.y - pr.y) / pr.height, s.z); }
-        public Vector3 ViewportToWorldPoint(Vector3 v) { var pr = pixelRect; return ScreenToWorldPoint(new Vector3(pr.x + v.x * pr.width, pr.y + v.y * pr.height, v.z)); }
         public Ray ScreenPointToRay(Vector3 s)
         {
             var near = ScreenToWorldPoint(new Vector3(s.x, s.y, nearClipPlane));
@@ -233,18 +205,15 @@ namespace UnityEngine
         }
     }
 
-    public enum LightType { Spot, Directional, Point, Area }
     public class Light : Behaviour
     {
-        public LightType type = LightType.Point;
-        public float intensity = 1f, range = 10f, spotAngle = 30f;
+        public float intensity = 1f;
         public Color color = Color.white;
     }
     public class LensFlare : Behaviour
     {
-        public float brightness = 1f, fadeSpeed = 3f;
+        public float brightness = 1f;
         public Color color = Color.white;
-        public Flare flare;
     }
 
     public class ParticleSystem : Component
@@ -256,12 +225,6 @@ namespace UnityEngine
             public MinMaxCurve(float min, float max) { constant = max; constantMin = min; constantMax = max; }
             public static implicit operator MinMaxCurve(float c) => new MinMaxCurve(c);
         }
-        public struct MinMaxGradient
-        {
-            public Color color, colorMin, colorMax;
-            public MinMaxGradient(Color c) { color = colorMin = colorMax = c; }
-            public static implicit operator MinMaxGradient(Color c) => new MinMaxGradient(c);
-        }
         public struct MainModule
         {
             readonly ParticleSystem ps; internal MainModule(ParticleSystem p) { ps = p; }
@@ -270,10 +233,6 @@ namespace UnityEngine
             public bool playOnAwake { get { return ps.playOnAwake; } set { ps.playOnAwake = value; } }
             public float simulationSpeed { get { return ps.simulationSpeed; } set { ps.simulationSpeed = value; } }
             public MinMaxCurve startLifetime { get { return ps.startLifetime; } set { ps.startLifetime = value; } }
-            public MinMaxCurve startSpeed { get { return ps.startSpeed; } set { ps.startSpeed = value; } }
-            public MinMaxCurve startSize { get { return ps.startSize; } set { ps.startSize = value; } }
-            public MinMaxGradient startColor { get { return ps.startColor; } set { ps.startColor = value; } }
-            public int maxParticles { get { return ps.maxParticles; } set { ps.maxParticles = value; } }
         }
         public struct EmissionModule
         {
@@ -281,8 +240,8 @@ namespace UnityEngine
             public bool enabled { get { return ps.emissionEnabled; } set { ps.emissionEnabled = value; } }
             public MinMaxCurve rateOverTime { get { return ps.rateOverTime; } set { ps.rateOverTime = value; } }
         }
-        float duration = 5f, simulationSpeed = 1f; bool loop = true, playOnAwake = true, emissionEnabled = true; int maxParticles = 1000;
-        MinMaxCurve startLifetime = 5f, startSpeed = 5f, startSize = 1f, rateOverTime = 10f; MinMaxGradient startColor = Color.white;
+        float duration = 5f, simulationSpeed = 1f; bool loop = true, playOnAwake = true, emissionEnabled = true;
+        MinMaxCurve startLifetime = 5f, rateOverTime = 10f;
         enum State { Stopped, Playing, Paused }
         State state; bool touched; float elapsed, anchor;
         public MainModule main => new MainModule(this);
@@ -298,8 +257,6 @@ namespace UnityEngine
         public bool isPlaying { get { Sync(); return state == State.Playing && gameObject.activeInHierarchy; } }
         public bool isPaused { get { Sync(); return state == State.Paused; } }
         public bool isStopped { get { Sync(); return state == State.Stopped || !gameObject.activeInHierarchy; } }
-        public bool isEmitting => isPlaying && emissionEnabled && (loop || elapsed < duration);
-        public float time { get { Sync(); return loop && duration > 0 ? elapsed % duration : Math.Min(elapsed, duration); } set { Sync(); elapsed = value; } }
         IEnumerable<ParticleSystem> All(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
         public void Play() => Play(true);
         public void Play(bool withChildren) { foreach (var p in All(withChildren)) { p.Sync(); p.touched = true; if (p.state == State.Stopped) p.elapsed = 0f; p.state = State.Playing; p.anchor = Time.time; } }
@@ -324,7 +281,6 @@ namespace UnityEngine
     }
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         int state; float stateStart;
         public float speed = 1f;
         public static int StringToHash(string name)
@@ -332,44 +288,38 @@ namespace UnityEngine
             uint h = 2166136261; foreach (char c in name ?? "") { h ^= c; h *= 16777619; }
             return (int)h;
         }
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(StringToHash(stateName), layer, normalizedTime);
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) { state = stateNameHash; stateStart = Time.time; }
+        internal string stateName;
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(StringToHash(stateName), layer, normalizedTime); this.stateName = stateName; }
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) { state = stateNameHash; stateStart = Time.time; stateName = null; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { shortNameHash = state, normalizedTime = (Time.time - stateStart) * speed };
-        public void SetTrigger(string n) { parameters[n] = true; }
-        public void ResetTrigger(string n) { parameters.Remove(n); }
-        public void SetBool(string n, bool v) { parameters[n] = v; }
-        public bool GetBool(string n) { object v; return parameters.TryGetValue(n, out v) && v is bool b && b; }
-        public void SetFloat(string n, float v) { parameters[n] = v; }
-        public float GetFloat(string n) { object v; return parameters.TryGetValue(n, out v) && v is float f ? f : 0f; }
-        public void SetInteger(string n, int v) { parameters[n] = v; }
-        public int GetInteger(string n) { object v; return parameters.TryGetValue(n, out v) && v is int i ? i : 0; }
     }
 
-    public class GUIStyleState { public Color textColor = Color.black; public Texture2D background; }
+    public class GUIStyleState { public Color textColor = Color.black; }
     public class GUIStyle
     {
         public GUIStyleState normal = new GUIStyleState();
         public int fontSize;
-        public FontStyle fontStyle;
-        public TextAnchor alignment;
-        public Font font;
-        public bool wordWrap, richText = true;
-        public GUIStyle() { }
-        public GUIStyle(GUIStyle other) { normal = other.normal; fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment; font = other.font; wordWrap = other.wordWrap; richText = other.richText; }
     }
-    // Immediate-mode GUI: accepted and not drawn; controls report no interaction.
+    // Immediate-mode GUI: OnGUI runs once a frame; what it draws is kept for the host's screen (Drawn). GUI space has its
+    // origin at the top left; a mouse press this frame inside a button or toggle clicks it, a held press inside a slider sets it.
     public static class GUI
     {
-        public static Color color = Color.white;
-        public static bool enabled = true;
-        public static bool Button(Rect r, string text) => false;
-        public static bool Button(Rect r, string text, GUIStyle style) => false;
-        public static void Label(Rect r, string text) { }
-        public static void Label(Rect r, string text, GUIStyle style) { }
-        public static bool Toggle(Rect r, bool value, string text) => value;
-        public static bool Toggle(Rect r, bool value, string text, GUIStyle style) => value;
-        public static float HorizontalSlider(Rect r, float value, float left, float right) => value;
-        public static void DrawTexture(Rect r, Texture t) { }
+        public static readonly List<string> Drawn = new List<string>();
+        static Vector2 Mouse => new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
+        static bool Pressed(Rect r) => Input.GetMouseButtonDown(0) && r.Contains(Mouse);
+        static void Draw(Rect r, string what) { Drawn.Add("[gui " + what + " at " + (int)r.x + "," + (int)r.y + " " + (int)r.width + "x" + (int)r.height + "]"); }
+        static string Q(string s) => "\"" + (s ?? "").Replace("\r", "").Replace("\n", "\\n") + "\"";
+        public static bool Button(Rect r, string text) { Draw(r, "button " + Q(text)); return Pressed(r); }
+        public static void Label(Rect r, string text) { Draw(r, "label " + Q(text)); }
+        public static void Label(Rect r, string text, GUIStyle style) { Label(r, text); }
+        public static bool Toggle(Rect r, bool value, string text, GUIStyle style) { Draw(r, "toggle " + (value ? "on " : "off ") + Q(text)); return Pressed(r) ? !value : value; }
+        public static float HorizontalSlider(Rect r, float value, float left, float right)
+        {
+            if (Input.GetMouseButton(0) && r.Contains(Mouse)) value = Mathf.Lerp(left, right, (Mouse.x - r.x) / r.width);
+            Draw(r, "slider " + value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+            return value;
+        }
+        public static void DrawTexture(Rect r, Texture t) { Draw(r, "texture " + Q(t != null ? t.name : "")); }
     }
     public static class Gizmos
     {

@@ -955,7 +955,7 @@ namespace JalleLix.GoogleFirebase
         /// <returns></returns>
         private static bool LogSignTaskCompletion(System.Threading.Tasks.Task<FirebaseUser> task, string operation)
         {
-            if (task.IsCompleted)
+            if (task.Status == TaskStatus.RanToCompletion)
             {
                 Debug.Log("------INFO START------");
                 var providerDataList = new List<IUserInfo>(task.Result.ProviderData);
