@@ -16,6 +16,7 @@ public static class HostRun {
         }
         var s = settings ?? new Dictionary<string, string>();
         s["PlayerPrefsFile"] = Prefs;
+        if (!s.ContainsKey("RandomSeed")) s["RandomSeed"] = "1";
         HostSetup.Start(Path.Combine(AppContext.BaseDirectory, "settings.txt"), s);
     }
 

@@ -306,7 +306,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random rng = new System.Random();
+        static System.Random rng = new System.Random();
+        public static void InitState(int seed) { rng = new System.Random(seed); }
         // Floats: both ends included. Ints: max excluded (min when min == max).
         public static float value => rng.Next(0, 1 << 24) / (float)((1 << 24) - 1);
         public static float Range(float min, float max) => min + (max - min) * value;
