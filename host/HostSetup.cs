@@ -30,6 +30,7 @@ public static class HostSetup {
         foreach (var key in new[] { "PlayerPrefsFile", "DataPath", "StreamingAssetsPath", "WebRoot" })
             if (settings.ContainsKey(key)) settings[key] = Path.GetFullPath(Path.Combine(BaseDir, settings[key]));
         Runtime.Settings = settings;
+        JalleLix.Tools.Common.CountryLookupUrl = Runtime.Setting("CountryLookupUrl", "");
         if (settings.ContainsKey("RandomSeed")) UnityEngine.Random.InitState(int.Parse(settings["RandomSeed"]));
         PlayerPrefs.Reload();
         LocalWeb.Start(Runtime.Setting("WebRoot", Path.Combine(BaseDir, "web")), Runtime.Setting("WebPrefix", "http://127.0.0.1:8765/"));

@@ -9,7 +9,11 @@ namespace JalleLix.Tools
 {
     public class Common
     {
-        const string keyCountryLookupUrl = "CountryLookupUrl";
+        /// <summary>
+        /// Address of the country look-up service (answers a two-letter country code); set by the
+        /// app's configuration.
+        /// </summary>
+        public static string CountryLookupUrl = string.Empty;
 
         /// <summary>
         /// EU members, Iceland, Liechtenstein, Norway and the United Kingdom.
@@ -47,7 +51,7 @@ namespace JalleLix.Tools
 
         static IEnumerator CountryNumerator(Action<bool> result)
         {
-            using (UnityWebRequest www = UnityWebRequest.Get(Runtime.Setting(keyCountryLookupUrl, "http://127.0.0.1:8765/country")))
+            using (UnityWebRequest www = UnityWebRequest.Get(CountryLookupUrl))
             {
                 yield return www.Send();
                 bool isEEA = true;
