@@ -99,9 +99,9 @@ public static class Commands {
     }
 
     public static GameObject Find(string path) {
-        var all = Runtime.LiveObjects().ToList();
-        var exact = all.Where(g => Path(g) == path).ToList();
-        if (exact.Count == 0) exact = all.Where(g => Path(g).EndsWith("/" + path)).ToList();
+        var all = Runtime.LiveObjects().Select(g => new KeyValuePair<GameObject, string>(g, Path(g))).ToList();
+        var exact = all.Where(g => g.Value == path).Select(g => g.Key).ToList();
+        if (exact.Count == 0) exact = all.Where(g => g.Value.EndsWith("/" + path)).Select(g => g.Key).ToList();
         if (exact.Count == 0) throw new Exception("nothing at " + path);
         return exact.FirstOrDefault(g => g.activeInHierarchy) ?? exact[0];
     }
@@ -161,10 +161,11 @@ public static class Commands {
         var roots = under != null ? new[] { under } : Runtime.Roots().ToArray();
         foreach (var r in roots) ShowTree(r, sb);
         // Ads are drawn by the ad SDK over the game, outside the scene.
-        if (under == null)
+        if (under == null) {
             foreach (var b in GoogleMobileAds.Api.BannerView.Live.Where(b => b.Visible))
                 sb.Append("[banner ad ").Append(b.Size.Width).Append('x').Append(b.Size.Height).Append(' ').Append(b.Position).Append("]\n");
-        if (under == null) foreach (var g in GUI.Drawn) sb.Append(g).Append('\n');
+            foreach (var g in GUI.Drawn) sb.Append(g).Append('\n');
+        }
         // A scene object without UI: where it and its active children stand.
         if (under != null && sb.Length == 0)
             foreach (var t in under.GetComponentsInChildren<Transform>())

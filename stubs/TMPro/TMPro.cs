@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro (TMP_Text, TextMeshProUGUI, TextMeshPro, TMP_InputField, TMP_FontAsset, link look-up) as plain text state.
+// Stand-in for TextMesh Pro (TMP_Text, TextMeshProUGUI, TMP_InputField, TMP_FontAsset, link look-up) as plain text state.
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -17,7 +17,6 @@ namespace TMPro {
     }
 
     public class TextMeshProUGUI : TMP_Text { }
-    public class TextMeshPro : TMP_Text { }
 
     public class TMP_TextInfo {
         public int linkCount;

@@ -1,4 +1,4 @@
-// Stand-in for Unity UI graphics (Graphic, MaskableGraphic, Image, RawImage, Text) and effects (Mask, Shadow, Outline) as plain state.
+// Stand-in for Unity UI graphics (Graphic, MaskableGraphic, Image, RawImage, Text) as plain state.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI {
@@ -29,16 +29,4 @@ namespace UnityEngine.UI {
         public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
     }
-
-    [RequireComponent(typeof(RectTransform))]
-    public class Mask : UIBehaviour {
-        public bool showMaskGraphic = true;
-    }
-
-    public class Shadow : UIBehaviour {
-        public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
-        public Vector2 effectDistance = new Vector2(1f, -1f);
-    }
-
-    public class Outline : Shadow { }
 }

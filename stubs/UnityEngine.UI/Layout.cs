@@ -1,4 +1,4 @@
-// Stand-in for Unity UI scrolling and layout (ScrollRect, layout groups, ContentSizeFitter): content moves by drag/normalized position; no automatic child layout.
+// Stand-in for Unity UI scrolling and layout (ScrollRect, horizontal layout group): content moves by drag/normalized position; no automatic child layout.
 using System;
 using System.Linq;
 using UnityEngine.Events;
@@ -106,15 +106,4 @@ namespace UnityEngine.UI {
     }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { protected override bool Vertical { get { return false; } } }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { protected override bool Vertical { get { return true; } } }
-
-    public class GridLayoutGroup : LayoutGroup {
-        public Vector2 cellSize = new Vector2(100f, 100f);
-        public Vector2 spacing;
-    }
-
-    public class ContentSizeFitter : UIBehaviour {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
-        public FitMode horizontalFit, verticalFit;
-    }
 }

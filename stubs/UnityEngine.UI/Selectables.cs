@@ -1,4 +1,4 @@
-// Stand-in for Unity UI selectables (Selectable, Button, Toggle, ToggleGroup, Slider, Scrollbar, InputField) with Unity's value/event rules.
+// Stand-in for Unity UI selectables (Selectable, Button, Toggle, ToggleGroup, Slider) with Unity's value/event rules.
 using System;
 using System.Linq;
 using UnityEngine.Events;
@@ -85,36 +85,6 @@ namespace UnityEngine.UI {
             if (_value == v) return;
             _value = v;
             onValueChanged.Invoke(v);
-        }
-    }
-
-    public class Scrollbar : Selectable {
-        [Serializable] public class ScrollEvent : UnityEvent<float> { }
-        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
-        float _value, _size = 0.2f;
-        public float size { get { return _size; } set { _size = value < 0f ? 0f : value > 1f ? 1f : value; } }
-        public float value {
-            get { return _value; }
-            set { var v = value < 0f ? 0f : value > 1f ? 1f : value; if (_value == v) return; _value = v; onValueChanged.Invoke(v); }
-        }
-    }
-
-    public class InputField : Selectable {
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-        public int characterLimit;
-        string _text = "";
-        public string text {
-            get { return _text; }
-            set {
-                var v = value ?? "";
-                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
-                if (_text == v) return;
-                _text = v;
-                onValueChanged.Invoke(v);
-            }
         }
     }
 }

@@ -69,26 +69,21 @@ namespace UnityEngine.EventSystems {
             return press != null || drag != null;
         }
 
-        // Types text into go's InputField/TMP_InputField key by key, replacing what was there (onValueChanged per keystroke), then ends the edit (onEndEdit).
+        // Types text into go's TMP_InputField key by key, replacing what was there (onValueChanged per keystroke), then ends the edit (onEndEdit).
         public static bool Type(GameObject go, string text) {
             var tmp = go != null ? go.GetComponent<TMP_InputField>() : null;
-            var legacy = go != null ? go.GetComponent<InputField>() : null;
-            Selectable s = (Selectable)tmp ?? legacy;
-            if (s == null || !Reachable(go) || !s.IsActive() || !s.IsInteractable()) return false;
-            Action<string> set = v => { if (tmp != null) tmp.text = v; else legacy.text = v; };
-            if (string.IsNullOrEmpty(text)) set("");
-            for (int i = 1; i <= (text ?? "").Length; i++) set(text.Substring(0, i));
-            if (tmp != null) tmp.onEndEdit.Invoke(tmp.text); else legacy.onEndEdit.Invoke(legacy.text);
+            if (tmp == null || !Reachable(go) || !tmp.IsActive() || !tmp.IsInteractable()) return false;
+            if (string.IsNullOrEmpty(text)) tmp.text = "";
+            for (int i = 1; i <= (text ?? "").Length; i++) tmp.text = text.Substring(0, i);
+            tmp.onEndEdit.Invoke(tmp.text);
             return true;
         }
 
-        // Moves go's Slider or Scrollbar to value (clamped by the widget; onValueChanged when it changes).
+        // Moves go's Slider to value (clamped by the widget; onValueChanged when it changes).
         public static bool SetValue(GameObject go, float value) {
             var slider = go != null ? go.GetComponent<Slider>() : null;
-            var bar = go != null ? go.GetComponent<Scrollbar>() : null;
-            Selectable s = (Selectable)slider ?? bar;
-            if (s == null || !Reachable(go) || !s.IsActive() || !s.IsInteractable()) return false;
-            if (slider != null) slider.value = value; else bar.value = value;
+            if (slider == null || !Reachable(go) || !slider.IsActive() || !slider.IsInteractable()) return false;
+            slider.value = value;
             return true;
         }
 
@@ -99,13 +94,11 @@ namespace UnityEngine.EventSystems {
                 if (c is Behaviour b && !b.enabled) continue;
                 string s = null;
                 if (c is TMP_InputField tf) s = "[input " + Q(tf.text) + State(tf) + "]";
-                else if (c is InputField lf) s = "[input " + Q(lf.text) + State(lf) + "]";
                 else if (c is TMP_Text tt) s = Q(tt.text);
                 else if (c is Text lt) s = Q(lt.text);
                 else if (c is Button bt) s = "[button" + State(bt) + "]";
                 else if (c is Toggle tg) s = "[toggle " + (tg.isOn ? "on" : "off") + State(tg) + "]";
                 else if (c is Slider sl) s = "[slider " + F(sl.value) + " (" + F(sl.minValue) + ".." + F(sl.maxValue) + ")" + State(sl) + "]";
-                else if (c is Scrollbar sb) s = "[scrollbar " + F(sb.value) + State(sb) + "]";
                 else if (c is ScrollRect sr) s = "[scroll " + F(sr.horizontalNormalizedPosition) + "," + F(sr.verticalNormalizedPosition) + "]";
                 else if (c is Image im && (im.sprite != null || im.fillAmount < 1f))
                     s = "[image" + (im.sprite != null ? " " + im.sprite.name : "") + (im.fillAmount < 1f ? " fill " + F(im.fillAmount) : "") + "]";
