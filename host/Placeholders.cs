@@ -55,9 +55,7 @@ public static class Placeholders {
     }
 
     static bool Serialized(FieldInfo f) {
-        if (f.IsInitOnly || f.IsNotSerialized || f.IsLiteral || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
-        if (f.GetCustomAttributes(typeof(HideInInspector), true).Length > 0) return false;
-        return f.IsPublic || f.GetCustomAttributes(typeof(SerializeField), true).Length > 0;
+        return Runtime.IsSerialized(f) && !typeof(Delegate).IsAssignableFrom(f.FieldType) && f.GetCustomAttributes(typeof(HideInInspector), true).Length == 0;
     }
 
     static object Make(Type ft, GameObject owner, string name, int depth) {

@@ -346,13 +346,14 @@ namespace UnityEngine {
                 if (engineBases.Contains(t) && !(transformOnly && t == typeof(Transform))) continue;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                     if (transformOnly && (f.Name == "parentT" || f.Name == "children")) continue;
-                    if (!IsStub(t) && !Serialized(f)) continue;
+                    if (!IsStub(t) && !IsSerialized(f)) continue;
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     f.SetValue(dst, CloneValue(f.GetValue(src), map, depth));
                 }
             }
         }
-        static bool Serialized(FieldInfo f) {
+        // Unity's rule for a serialized field: public or [SerializeField], not readonly or [NonSerialized].
+        public static bool IsSerialized(FieldInfo f) {
             if (f.IsInitOnly || f.IsNotSerialized) return false;
             return f.IsPublic || f.GetCustomAttributes(typeof(SerializeField), true).Length > 0;
         }
