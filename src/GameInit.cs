@@ -46,6 +46,10 @@ public class GameInit : MonoBehaviour {
     [SerializeField] Vector2 botGas = new Vector2(0.6f, 1f);
     [SerializeField] float botRamDistance = 4f;
     [SerializeField] float botReverseTime = 1.5f;
+    /// <summary>
+    /// A bot that drives this long without moving a metre (pinned against a wreck) backs off too.
+    /// </summary>
+    [SerializeField] float botStuckTime = 2f;
 
     const string keyCar = "car";
 
@@ -72,6 +76,7 @@ public class GameInit : MonoBehaviour {
     bool started, finished;
     Vector3 lastPosition;
     Dictionary<RCCCarControllerV2, float> botReverse = new Dictionary<RCCCarControllerV2, float>();
+    Dictionary<RCCCarControllerV2, (Vector3 position, float time)> botMoved = new Dictionary<RCCCarControllerV2, (Vector3 position, float time)>();
 
     /// <summary>
     /// Players a match holds offline (the mode's MaxPlayers); online the room's player count rules.
@@ -334,7 +339,7 @@ public class GameInit : MonoBehaviour {
 
     /// <summary>
     /// Bots (offline cars, and the player's car in DerbyMode) steer at the nearest other car, and
-    /// back off for a while after reaching it so they can ram again.
+    /// back off for a while after reaching it so they can ram again, or when they cannot move.
     /// </summary>
     void DriveBots() {
         foreach (RCCCarControllerV2 bot in targetsCarController) {
@@ -346,8 +351,13 @@ public class GameInit : MonoBehaviour {
             Vector3 local = bot.transform.InverseTransformPoint(target.position);
             float reverse;
             botReverse.TryGetValue(bot, out reverse);
-            if (reverse < Time.time && local.magnitude < botRamDistance)
+            (Vector3 position, float time) moved;
+            if (!bot.canControl || !botMoved.TryGetValue(bot, out moved) || Vector3.Distance(moved.position, bot.transform.position) > 1f)
+                botMoved[bot] = moved = (bot.transform.position, Time.time);
+            if (reverse < Time.time && (local.magnitude < botRamDistance || Time.time - moved.time > botStuckTime)) {
                 botReverse[bot] = reverse = Time.time + botReverseTime;
+                botMoved[bot] = (bot.transform.position, reverse);
+            }
             bool back = reverse > Time.time;
             float steer = Mathf.Clamp(local.x / Mathf.Max(1f, local.magnitude) * 2f, -1f, 1f);
             bot.steerInput = back ? -steer : steer;

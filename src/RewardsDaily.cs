@@ -216,6 +216,7 @@ public class RewardsDaily : MonoBehaviour
         {
             case RewardDailyType.MONEY:
                 Debug.Log("Claimed " + value + "$");
+                Currency.Debit(new Points(CURRENCY.CASH, value));
                 break;
             case RewardDailyType.CAR:
                 if (AvailableRewardedCar)

@@ -116,6 +116,7 @@ public class RewardsRegularContent : MonoBehaviour
     public void ClaimReward()
     {
         Debug.Log("Congratulations\nEarned " + RewardValue + "$");
+        Currency.Debit(new Points(CURRENCY.CASH, RewardValue));
     }
 
     private int RewardValue

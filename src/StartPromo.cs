@@ -85,6 +85,7 @@ public class StartPromo : MonoBehaviour {
     }
     void Hide() {
         group.Hide ();
+        blurUI.StopBlur ();
 
         hasSessionView = true;
     }

@@ -58,7 +58,7 @@ public class UI_CUSTOMIZATION : MonoBehaviour
     private Part part;
     private CAR_PARTS_STYLE hoodStyle;
     private int item; // vinyl key or rims position
-    private bool loading, changed;
+    private bool loading;
     private List<GameObject> items = new List<GameObject>();
 
     private CUSTOMIZATION Car { get { return UI_MENU.CarCustomization; } }
@@ -143,7 +143,6 @@ public class UI_CUSTOMIZATION : MonoBehaviour
             case Part.UNDERGLOW: sliderHue.value = s.shadowColorHue; sliderValue.value = s.shadowBrightness; break;
         }
         loading = false;
-        changed = false;
         Refresh();
     }
     //-----------------------------------------------
@@ -199,7 +198,6 @@ public class UI_CUSTOMIZATION : MonoBehaviour
     private void OnChanged()
     {
         if (loading) return;
-        changed = true;
         Preview();
         Refresh();
     }
@@ -220,7 +218,8 @@ public class UI_CUSTOMIZATION : MonoBehaviour
     }
     //-----------------------------------------------
     /// <summary>
-    /// Shows the controls the part uses and its price; the buy button works only after a change.
+    /// Shows the controls the part uses and its price; the buy button works only when the preview
+    /// differs from what the car has saved.
     /// </summary>
     private void Refresh()
     {
@@ -231,7 +230,26 @@ public class UI_CUSTOMIZATION : MonoBehaviour
         sliderTint.gameObject.SetActive(part == Part.WINDOW);
         contentItems.gameObject.SetActive(part == Part.HOOD || part == Part.VINYL || part == Part.RIMS);
         panelPrice.Set(Price, "###,###,##0");
-        panelPrice.Interactable(changed);
+        panelPrice.Interactable(Changed);
+    }
+    //-----------------------------------------------
+    private bool Changed
+    {
+        get
+        {
+            InfoVehicle s = Car.settings;
+            switch (part)
+            {
+                case Part.BODY: return CurrentColor != s.bodyColor;
+                case Part.HOOD: return hoodStyle != s.hoodStyle || CurrentColor != s.hoodColor;
+                case Part.VINYL: return item != s.vinyl || CurrentVinylColor != s.vinylColor;
+                case Part.WINDOW: return CurrentColor != s.windowColor || sliderTint.value != s.windowToning;
+                case Part.RIMS: return item != s.rims;
+                case Part.RIMS_COLOR: return CurrentColor != s.rimsColor;
+                case Part.CALIPER: return CurrentColor != s.caliperColor;
+                default: return sliderHue.value != s.shadowColorHue || sliderValue.value != s.shadowBrightness;
+            }
+        }
     }
     //-----------------------------------------------
     private Points Price
@@ -256,7 +274,7 @@ public class UI_CUSTOMIZATION : MonoBehaviour
     #region BUY
     private void Buy()
     {
-        if (!changed) return;
+        if (!Changed) return;
         Points price = Price;
         // A shortfall opens the market from Currency.Buy and the preview stays unbought.
         Currency.Buy(price, () => {
@@ -312,7 +330,6 @@ public class UI_CUSTOMIZATION : MonoBehaviour
                 CARS.ShadowBrightnessSet(id, s.shadowBrightness);
                 break;
         }
-        changed = false;
         Refresh();
     }
     #endregion

@@ -103,7 +103,13 @@ public class CustomizationTests {
         Assert.False(Open("UI_CUSTOMIZATION/pnlMain"));
 
         OpenWindow();
+        // What the car already has costs nothing: any hue of its grey rims, the fitted vinyl.
+        HostRun.Do("tap btnRIMS_COLOR");
+        HostRun.Do("slide sliderHue 200");
+        Assert.Contains("panelPrice/btnBuy : [button disabled]", HostRun.Screen());
         HostRun.Do("tap btnVINYL");
+        HostRun.Do("tap Vinyl0");
+        Assert.Contains("panelPrice/btnBuy : [button disabled]", HostRun.Screen());
         HostRun.Do("tap Vinyl2");
         Assert.False(Open("UI_CUSTOMIZATION/pnlMain/pnlColor"));
         Currency.Credit(new Points(CURRENCY.COINS, 5));

@@ -65,6 +65,17 @@ public class GameTests {
     }
 
     [Fact]
+    public void AiMatchEndsWhenBotsArePinnedAgainstTheWreckedPlayer() {
+        StartMode("AI");
+        Commands.Execute("tap MESSAGE/window/btnAccept");
+        HostRun.Do("key UpArrow 1");
+        HostRun.Do("tap DEBUGMENU/btnToggle");
+        HostRun.Do("tap contentItems/destroy");
+        HostRun.Do("tap DEBUGMENU/btnToggle");
+        WaitForFinish(480);
+    }
+
+    [Fact]
     public void OnlineMatchWaitsForTheRoomThenEndsWhenTheOthersLeaveAndCountsTheWin() {
         StartMode("Classic");
         foreach (var n in new[] { "Ann", "Bob", "Cid", "Dan", "Eve" }) HostRun.Do("online join " + n);

@@ -91,6 +91,7 @@ public class PromoRateTests {
         HostRun.Do("tap StartPromo/group/btnShare");
         Assert.Contains("http://127.0.0.1:8765/share/derby", Application.OpenedUrls);
         Assert.False(Visible("StartPromo/group"));
+        Assert.DoesNotContain("StartPromo/blurUI", HostRun.Screen());
 
         // Enabled once, so the next start needs no remote answer.
         Restart(new Dictionary<string, int> { { "GamesCount", 3 } }, new Dictionary<string, string> { { "PromoUrl", "http://127.0.0.1:1/" } });

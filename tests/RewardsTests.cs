@@ -40,9 +40,11 @@ public class RewardsTests {
         Assert.Equal("2 000", Txt("day2/textReward"));
         Assert.Equal("?", Txt("day5/textReward"));
         Assert.Equal("Claim", TimeCard());
+        int cash = Currency.Get(CURRENCY.CASH);
 
         HostRun.Do("tap day1/buttonClaim");
         Assert.Equal("Claimed 1000$", LastLog());
+        Assert.Equal(cash + 1000, Currency.Get(CURRENCY.CASH));
         Commands.Wait(2);
         Assert.Equal("✓", Card(1));
         Assert.Contains("59:5", Card(2));
@@ -53,6 +55,8 @@ public class RewardsTests {
         Assert.Equal("x2", Txt("timeReward/textBust"));
         Assert.Contains("04:5", TimeCard());
         Assert.Equal("hidden", Badge());
+        Assert.Equal(cash + 1100, Currency.Get(CURRENCY.CASH));
+        Assert.Contains("pnlMenuTop/txtCash : \"" + (cash + 1100).ToString("###,###,##0") + "\"", HostRun.Screen());
 
         // A day later the open panel turns day 2 claimable by itself.
         HostRun.Do("later " + Day);
