@@ -17,7 +17,7 @@ public static class Commands {
     public static string Help =
         "tap PATH | type PATH TEXT | slide PATH VALUE | toggle PATH [on|off] | drag PATH DX DY | swipe DX DY |\n" +
         "key KEYCODE [SECONDS] | wait SECONDS | later SECONDS | show [PATH] | find NAME | log [N] | online join NAME | online leave NAME | online drop | online refuse | online car NAME |\n" +
-        "app pause|resume|install PACKAGE | click X Y | scene NAME | " + AuthExample.Help + " | quit";
+        "app pause|resume|install PACKAGE | ad nofill | click X Y | scene NAME | " + AuthExample.Help + " | quit";
 
     public static string Execute(string line) {
         var parts = Split(line);
@@ -67,6 +67,10 @@ public static class Commands {
                 case "online": return Online(arg(1), arg(2));
                 case "auth": return AuthExample.Run(arg(1), arg(2), arg(3));
                 case "app": return App(arg(1), arg(2));
+                case "ad":
+                    if (arg(1) != "nofill") return "ad nofill";
+                    GoogleMobileAds.Api.MobileAds.NextLoadError = JalleLix.GoogleFirebase.Admob.Banner.OnAdNoFill;
+                    return "the ad network's next load answers no fill";
                 case "help": return Help;
                 case "quit": Runtime.QuitRequested = true; return "bye";
                 default: return "unknown command: " + cmd + "\n" + Help;
@@ -166,11 +170,13 @@ public static class Commands {
                 sb.Append("[banner ad ").Append(b.Size.Width).Append('x').Append(b.Size.Height).Append(' ').Append(b.Position).Append("]\n");
             foreach (var g in GUI.Drawn) sb.Append(g).Append('\n');
         }
-        // A scene object without UI: where it and its active children stand.
-        if (under != null && sb.Length == 0)
+        // A scene object without UI: where it and its active children stand, and what they show.
+        if (under != null && under.GetComponentInParent<Canvas>() == null) {
+            sb.Clear();
             foreach (var t in under.GetComponentsInChildren<Transform>())
-                sb.Append(Path(t.gameObject)).Append(" : [at ").Append(V(t.position)).Append(" rot ").Append(V(t.eulerAngles)).Append(t.GetComponent<Light>() ? (t.GetComponent<Light>().enabled ? " light on" : " light off") : "").Append("]\n");
-        return sb.ToString().TrimEnd();
+                sb.Append(Path(t.gameObject)).Append(" : [at ").Append(V(t.position)).Append(" rot ").Append(V(t.eulerAngles)).Append("] ").Append(Seen(t.gameObject)).Append('\n');
+        }
+        return string.Join("\n", sb.ToString().Split('\n').Select(l => l.TrimEnd())).TrimEnd();
     }
 
     static string V(Vector3 v) { return string.Join(",", new[] { v.x, v.y, v.z }.Select(f => f.ToString("0.##", CultureInfo.InvariantCulture))); }
@@ -183,7 +189,33 @@ public static class Commands {
     }
 
     public static string Describe(GameObject go) {
-        var d = UIInput.Describe(go);
+        var d = Seen(go);
         return d.Length == 0 ? null : " : " + d;
+    }
+
+    /// <summary>UI widgets, then what is heard and seen of the scene: sound, look, size, draw order.</summary>
+    static string Seen(GameObject go) {
+        return string.Join(" ", new[] { UIInput.Describe(go) }.Concat(go.GetComponents<Component>().Select(Seen)).Where(s => !string.IsNullOrEmpty(s)));
+    }
+
+    static string Seen(Component c) {
+        if (c is Light l) return l.enabled ? "[light on]" : "[light off]";
+        if (c is Behaviour b && !b.enabled || c is Renderer off && !off.enabled) return null;
+        switch (c) {
+            case AudioSource a: return a.clip == null ? null : "[audio " + a.clip.name + (a.isPlaying ? " playing" : "") + " volume " + UIInput.F(a.volume) + "]";
+            case Renderer r: return "[material " + string.Join(" | ", r.sharedMaterials.Where(m => m != null).Select(Look)) + "]";
+            case MeshFilter m: return m.sharedMesh == null ? null : "[mesh " + m.sharedMesh.name + "]";
+            case ShadowProjector p: return "[shadow color " + UIInput.C(p.ShadowColor) + "]";
+            case Canvas cv: return cv.sortingOrder == 0 ? null : "[sorting " + cv.sortingOrder + "]";
+            // Sizes the scene left at the engine's default are not listed.
+            case RectTransform rt: return rt.sizeDelta == new Vector2(100f, 100f) ? null : "[size " + UIInput.F(rt.rect.width) + "x" + UIInput.F(rt.rect.height) + "]";
+            default: return null;
+        }
+    }
+
+    /// <summary>A material's colours and textures.</summary>
+    static string Look(Material m) {
+        var props = (Dictionary<string, object>)Inspector.Get(m, "props");
+        return string.Join(" ", props.Where(p => p.Value is Color || p.Value is Texture).Select(p => p.Key + " " + (p.Value is Color col ? UIInput.C(col) : ((Texture)p.Value).name)));
     }
 }

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Starts the game the way the Unity player does: reads the host settings, registers the assets
-/// and the three scenes in build order, and loads scene 0 ("Launcher").
+/// and the scenes in build order, and loads the start scene (setting StartScene, "Launcher" as in a build).
 /// </summary>
 public static class HostSetup {
     public static string BaseDir;
@@ -39,7 +39,7 @@ public static class HostSetup {
         Runtime.RegisterScene("Menu", SceneMenu.Build);
         Runtime.RegisterScene("Game", SceneGame.Build);
         Runtime.RegisterScene("Samples", SceneSamples.Build);
-        SceneManager.LoadScene(0);
+        SceneManager.LoadScene(Runtime.Setting("StartScene", "Launcher"));
         Commands.Step(1);
     }
 

@@ -17,8 +17,11 @@ public static partial class SceneMenu {
         var pnl = Panel("pnlSettings", settings.transform, typeof(UIWindow));
         menu.pnlSettings = pnl.GetComponent<UIWindow>();
         Text("txtHeader", pnl, "SETTINGS");
+        // Stored at the audio sources' starting volume, as a scene saves them.
         settings.sliderMusic = Slider("sliderMusic", pnl);
+        settings.sliderMusic.value = 1f;
         settings.sliderSFX = Slider("sliderSFX", pnl);
+        settings.sliderSFX.value = 1f;
         var graphics = Panel("graphics", pnl, typeof(ToggleGroup)).GetComponent<ToggleGroup>();
         settings.toggleGraphicsLow = GraphicsToggle("toggleGraphicsLow", graphics, "LOW");
         settings.toggleGraphicsMedium = GraphicsToggle("toggleGraphicsMedium", graphics, "MEDIUM");

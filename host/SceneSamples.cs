@@ -52,6 +52,10 @@ public static class SceneSamples {
         Set(surrogate, "myClassArray", objects);
         Set(surrogate, "objects", new[] { new SurrogateTest.MyClass { name = "sun", gameObject = sun.gameObject } });
         Runtime.RegisterResource("New ScriptableObject Example", ScriptableObject.CreateInstance<ScriptableObjectExample>());
+        // TestStatic as a sample scene wires it: a button's click loads a scene by name.
+        var loader = Obj("TestStatic", null, typeof(TestStatic)).GetComponent<TestStatic>();
+        var canvas = Panel("Canvas", null, typeof(Canvas), typeof(UnityEngine.UI.GraphicRaycaster));
+        Button("btnMenu", canvas, "MENU").onClick.AddListener(() => loader.LoadLevel("Menu"));
         HostSetup.Finish();
     }
 

@@ -120,7 +120,7 @@ public class AdsTests {
         FreshAds();
         try {
             HostRun.StartToMenu();
-            MobileAds.NextLoadError = Admob.Banner.OnAdNoFill;
+            HostRun.Do("ad nofill");
             Consent();
             Assert.True(HostRun.Until(() => Banner("320x100")), HostRun.Screen());
             Assert.Equal(220f, Space(), 2);

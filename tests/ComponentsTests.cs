@@ -202,5 +202,8 @@ public class ComponentsTests {
         var nested = Object.Instantiate(Commands.Find("NestedExample").GetComponent<NestedExample>());
         var entry = nested.list[0].nested[0];
         Assert.Equal((1, true, "Cube"), (nested.list.Length, entry.myBool, entry.myGameObject.name));
+
+        HostRun.Do("tap Canvas/btnMenu");
+        Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 }

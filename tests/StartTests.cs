@@ -40,11 +40,9 @@ public class StartTests {
 
     [Fact]
     public void OpeningMenuWithoutTheLoaderGoesToLauncher() {
-        HostRun.Start();
-        SceneManager.LoadScene("Menu");
-        // The loader is already kept across scenes; remove it to open the menu as if started directly.
-        Object.DestroyImmediate(Commands.Find("CORE"));
-        Commands.Step(3);
+        HostRun.Start(settings: new System.Collections.Generic.Dictionary<string, string> { { "StartScene", "Menu" } });
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Commands.Step(2);
         Assert.Equal("Launcher", SceneManager.GetActiveScene().name);
     }
 }

@@ -50,17 +50,17 @@ public class WindowsTests {
         // Apply keeps the new values, also at the next start.
         Open("btnSettings");
         Assert.Contains("[slider 0.8 (0..1)]", HostRun.Do("show sliderMusic"));
-        HostRun.Do("slide sliderMusic 0.5");
+        HostRun.Do("slide sliderMusic 0");
         HostRun.Do("toggle toggleGraphicsLow on");
         Commands.Wait(1);
         HostRun.Do("tap btnApply");
-        Assert.Equal(0.5f, Settings.Music);
+        Assert.Equal(0f, Settings.Music);
         Assert.Equal(0.8f, Settings.SFX);
         Assert.Equal(Settings.GraphicLevels.LOW, Settings.Graphics);
         PlayerPrefs.Save();
         HostRun.Start(freshInstall: false);
         Commands.Wait(6);
-        Assert.Equal(0.5f, Volume("Music"));
+        Assert.Contains("[audio menu_theme_1 playing volume 0]", HostRun.Do("show AudioManager/Music"));
         Assert.Equal(6, QualitySettings.GetQualityLevel());
     }
 

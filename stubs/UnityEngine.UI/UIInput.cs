@@ -94,17 +94,17 @@ namespace UnityEngine.EventSystems {
                 if (c is Behaviour b && !b.enabled) continue;
                 string s = null;
                 if (c is TMP_InputField tf) s = "[input " + Q(tf.text) + State(tf) + "]";
-                else if (c is TMP_Text tt) s = Q(tt.text);
-                else if (c is Text lt) s = Q(lt.text);
+                else if (c is TMP_Text tt) s = Q(tt.text) + (tt.color != Color.white ? " [color " + C(tt.color) + "]" : "");
+                else if (c is Text lt) s = Q(lt.text) + " [font " + (lt.font != null ? lt.font.name : "none") + " " + lt.fontSize + " " + lt.fontStyle + " color " + C(lt.color) + "]";
                 else if (c is Button bt) s = "[button" + State(bt) + "]";
                 else if (c is Toggle tg) s = "[toggle " + (tg.isOn ? "on" : "off") + State(tg) + "]";
                 else if (c is Slider sl) s = "[slider " + F(sl.value) + " (" + F(sl.minValue) + ".." + F(sl.maxValue) + ")" + State(sl) + "]";
                 else if (c is ScrollRect sr) s = "[scroll " + F(sr.horizontalNormalizedPosition) + "," + F(sr.verticalNormalizedPosition) + "]";
-                else if (c is Image im && (im.sprite != null || im.fillAmount < 1f))
-                    s = "[image" + (im.sprite != null ? " " + im.sprite.name : "") + (im.fillAmount < 1f ? " fill " + F(im.fillAmount) : "") + "]";
+                else if (c is Image im && (im.sprite != null || im.fillAmount < 1f || im.color != Color.white))
+                    s = "[image" + (im.sprite != null ? " " + im.sprite.name : "") + (im.fillAmount < 1f ? " fill " + F(im.fillAmount) : "") + (im.color != Color.white ? " color " + C(im.color) : "") + "]";
                 else if (c is RawImage ri && (ri.texture != null || ri.color != Color.white))
                     s = "[rawimage" + (ri.texture is RenderTexture rt ? " render " + rt.width + "x" + rt.height : ri.texture != null ? " " + ri.texture.name : "")
-                        + (ri.color != Color.white ? " color " + F(ri.color.r) + "," + F(ri.color.g) + "," + F(ri.color.b) + "," + F(ri.color.a) : "") + "]";
+                        + (ri.color != Color.white ? " color " + C(ri.color) : "") + "]";
                 else if (c is UIUnitFrame_Bar bar) s = "[bar " + bar.value + "/" + bar.maxValue + "]";
                 else if (c is Animator an && an.stateName != null && an.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f) s = "[animation " + an.stateName + "]";
                 else if (c is CanvasGroup g && (g.alpha < 1f || !g.interactable || !g.blocksRaycasts))
@@ -116,7 +116,8 @@ namespace UnityEngine.EventSystems {
 
         static string State(Selectable s) { return (s.IsInteractable() ? "" : " disabled") + (Reachable(s.gameObject) ? "" : " blocked"); }
         static string Q(string s) { return "\"" + (s ?? "").Replace("\n", "\\n") + "\""; }
-        static string F(float f) { return f.ToString("0.##", CultureInfo.InvariantCulture); }
+        public static string F(float f) { return f.ToString("0.##", CultureInfo.InvariantCulture); }
+        public static string C(Color c) { return F(c.r) + "," + F(c.g) + "," + F(c.b) + "," + F(c.a); }
 
         static PointerEventData Pointer(Vector2 at) {
             return new PointerEventData(EventSystem.current) { position = at, pressPosition = at, button = PointerEventData.InputButton.Left };
