@@ -16,7 +16,7 @@ using UnityEngine;
 public static class AuthExample {
     public const string Help = "auth init | anonymous | register EMAIL PASSWORD | signin EMAIL PASSWORD | verify EMAIL | name NAME | google | playgames | signout | delete | user";
     public static int Changes;
-    static bool inited;
+    static FirebaseAuth inited;   // each start of the host has a new one
     static readonly MainThread scheduler = new MainThread();
 
     public static string Run(string action, string a, string b) {
@@ -25,9 +25,9 @@ public static class AuthExample {
         var handler = Debug.Handler;
         Debug.Handler = (t, m) => { lines.Add(m); handler(t, m); };
         try {
-            if (!inited && action != "user") {
-                inited = true;
-                Auth_FB.OnAuthChanged += () => { Changes++; Debug.Log("auth changed: " + State()); };
+            if (inited != FirebaseAuth.DefaultInstance && action != "user") {
+                if (inited == null) Auth_FB.OnAuthChanged += () => { Changes++; Debug.Log("auth changed: " + State()); };
+                inited = FirebaseAuth.DefaultInstance;
                 scheduler.Run(Auth_FB.Init);
             }
             switch (action) {

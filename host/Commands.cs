@@ -17,6 +17,7 @@ public static class Commands {
     public static string Help =
         "tap PATH | type PATH TEXT | slide PATH VALUE | toggle PATH [on|off] | drag PATH DX DY | swipe DX DY |\n" +
         "key KEYCODE [SECONDS] | wait SECONDS | later SECONDS | show [PATH] | find NAME | log [N] | online join NAME | online leave NAME | online drop | online refuse | online car NAME |\n" +
+        "online create NAME | online start NAME ARENA | online move NAME X Z | " +
         "app pause|resume|install PACKAGE | click X Y | scene NAME | " + AuthExample.Help + " | quit";
 
     public static string Execute(string line) {
@@ -64,7 +65,7 @@ public static class Commands {
                     int n = arg(1) == "" ? 20 : int.Parse(arg(1));
                     return string.Join("\n", Debug.History.Skip(Math.Max(0, Debug.History.Count - n)));
                 }
-                case "online": return Online(arg(1), arg(2));
+                case "online": return Online(arg(1), arg(2), arg(3), arg(4));
                 case "auth": return AuthExample.Run(arg(1), arg(2), arg(3));
                 case "app": return App(arg(1), arg(2));
                 case "help": return Help;
@@ -131,24 +132,29 @@ public static class Commands {
         return "swiped " + dx + " " + dy;
     }
 
-    static string Online(string action, string name) {
+    static string Online(string action, string name, string a, string b) {
         switch (action) {
             case "join": PhotonServer.JoinRemotePlayer(name); break;
             case "leave": PhotonServer.LeaveRemotePlayer(name); break;
             case "drop": PhotonServer.DropConnection(); break;
             case "refuse": PhotonServer.RefuseNextConnect(); break;
             case "car": if (!SceneGame.RemoteCar(name)) return "no match for " + name; break;
-            default: return "online join NAME | online leave NAME | online drop | online refuse | online car NAME";
+            // NAME's client creates a classic room (as MatchMaking does), so this client's search joins it.
+            case "create": PhotonServer.AddRoom(null, 6, new ExitGames.Client.Photon.Hashtable { { "m", (int)GameMode.CLASSIC } }, name); break;
+            // NAME, the room's master, starts the match in arena a: MatchMaking's RPC on its view (fixed id 1).
+            case "start": PhotonServer.RemoteRPC(PhotonNetwork.playerList.FirstOrDefault(p => p.NickName == name), 1, "StartMatch", a); break;
+            case "move": if (!SceneGame.MoveCar(name, float.Parse(a, CultureInfo.InvariantCulture), float.Parse(b, CultureInfo.InvariantCulture))) return "no car of " + name; break;
+            default: return "online join NAME | online leave NAME | online drop | online refuse | online car NAME | online create NAME | online start NAME ARENA | online move NAME X Z";
         }
         Step(2);
-        return "online " + action + " " + name;
+        return ("online " + action + " " + name + " " + a + " " + b).Trim();
     }
 
     /// <summary>The player leaves the game (pause), comes back (resume) or installs another app on the phone.</summary>
     static string App(string action, string name) {
         switch (action) {
             case "pause": case "resume": Runtime.Broadcast("OnApplicationPause", action == "pause"); break;
-            case "install": AndroidJavaObject.InstalledPackages.Add(name); break;
+            case "install": AndroidJavaObject.InstalledPackages.Add(name); System.IO.File.WriteAllLines(HostSetup.Packages, AndroidJavaObject.InstalledPackages); break;
             default: return "app pause | app resume | app install PACKAGE";
         }
         Step(1);

@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 /// and the three scenes in build order, and loads scene 0 ("Launcher").
 /// </summary>
 public static class HostSetup {
-    public static string BaseDir;
+    public static string BaseDir, Packages;
 
     public static void Start(string settingsFile, Dictionary<string, string> overrides = null) {
         Runtime.Reset();
@@ -33,6 +33,12 @@ public static class HostSetup {
         JalleLix.Tools.Common.CountryLookupUrl = Runtime.Setting("CountryLookupUrl", "");
         if (settings.ContainsKey("RandomSeed")) UnityEngine.Random.InitState(int.Parse(settings["RandomSeed"]));
         PlayerPrefs.Reload();
+        // The phone keeps its installed apps and Firebase Auth's accounts and user beside the PlayerPrefs file.
+        var phone = Runtime.Setting("PlayerPrefsFile", "playerprefs.json");
+        Packages = Path.ChangeExtension(phone, ".packages.txt");
+        AndroidJavaObject.InstalledPackages.Clear();
+        if (File.Exists(Packages)) AndroidJavaObject.InstalledPackages.AddRange(File.ReadAllLines(Packages));
+        Firebase.Auth.FirebaseAuth.StateFile = Path.ChangeExtension(phone, ".auth.json");
         LocalWeb.Start(Runtime.Setting("WebRoot", Path.Combine(BaseDir, "web")), Runtime.Setting("WebPrefix", "http://127.0.0.1:8765/"));
         Content.Register();
         Runtime.RegisterScene("Launcher", SceneLauncher.Build);

@@ -40,6 +40,14 @@ public static partial class SceneGame {
         return PhotonServer.RemoteInstantiate(p, CONTENT.CARS[p.ID % CONTENT.CARS.Count], pos, rot);
     }
 
+    /// <summary>That player's car stands at X, Z on its own client, which sends the pose through Photon.</summary>
+    public static bool MoveCar(string nickName, float x, float z) {
+        var v = Object.FindObjectsOfType<PlayerSync>().Select(s => s.photonView).FirstOrDefault(p => !p.isMine && p.owner != null && p.owner.NickName == nickName);
+        if (!v) return false;
+        PhotonServer.RemoteMove(v.viewID, new Vector3(x, v.transform.position.y, z));
+        return true;
+    }
+
     static void Radar() {
         var radar = Obj("Radar", null, typeof(Radar)).GetComponent<Radar>();
         var arrow = Asset("RadarArrow", null, typeof(MeshFilter), typeof(MeshRenderer));

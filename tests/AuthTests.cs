@@ -53,6 +53,18 @@ public class AuthTests {
     }
 
     [Fact]
+    public void SignedInUserStaysSignedInAtTheNextStartOfThatPhone() {
+        var email = Start();
+        var phone = HostRun.Prefs;
+        HostRun.Do("auth register " + email + " secret1");
+        Start();   // another phone
+        Assert.EndsWith("signed out", HostRun.Do("auth init"));
+        HostRun.Prefs = phone;
+        HostRun.Start(false);
+        Assert.EndsWith("signed in: <" + email + "> providers FIREBASE,PASSWORD emails " + email, HostRun.Do("auth init"));
+    }
+
+    [Fact]
     public void ProvidersEmailsAndErrors() {
         Assert.Equal("playgames.google.com", GetAuthProvider(AuthProvider.GOOGLE_PLAY));
         Assert.Equal(AuthProvider.PASSWORD, GetAuthProvider("password"));

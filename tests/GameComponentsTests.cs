@@ -11,6 +11,18 @@ public class GameComponentsTests {
         Commands.Wait(3);
     }
 
+    /// <summary>An online match with five others, the named ones' cars entered; answers Ann's car.</summary>
+    static RCCCarControllerV2 OnlineMatch(params string[] cars) {
+        HostRun.StartToMenu();
+        HostRun.Do("tap UI_MENU/pnlMenuPlay/btnPlay");
+        HostRun.Do("tap btnModesClassic/button");
+        Commands.Wait(3);
+        foreach (var n in new[] { "Ann", "Bob", "Cid", "Dan", "Eve" }) HostRun.Do("online join " + n);
+        Commands.Wait(3);
+        foreach (var n in cars) HostRun.Do("online car " + n);
+        return Init.targetsCarController.First(x => x.playerData.player.name == "Ann");
+    }
+
     static void Hit(Component target, RCCCarControllerV2 car, float speed) {
         Runtime.Send(target.gameObject, "OnCollisionEnter", new Collision(car.GetComponent<Collider>(), car.transform.forward * speed));
     }
@@ -149,15 +161,22 @@ public class GameComponentsTests {
     }
 
     [Fact]
+    public void RemoteCarsSendTheirPoseAndAMoveCommandGlidesOneThere() {
+        var ann = OnlineMatch("Ann");
+        string At() { return HostRun.Do("show " + Commands.Path(ann.gameObject) + "/pointDetonation"); }
+        // It stays at its spawn pose (17.32, 0, 10), then glides to where its client moved it.
+        Commands.Wait(1);
+        Assert.Contains("[at 17.32,0,10 ", At());
+        HostRun.Do("online move Ann 25 10");
+        var x = float.Parse(At().Split(new[] { "[at " }, 2, System.StringSplitOptions.None)[1].Split(',')[0], System.Globalization.CultureInfo.InvariantCulture);
+        Assert.InRange(x, 18f, 24f);
+        Commands.Wait(2);
+        Assert.Contains("[at 25,0,10 ", At());
+    }
+
+    [Fact]
     public void RemoteCarsGlideToTheirReceivedPoseAndSnapWhenFarOrPaused() {
-        HostRun.StartToMenu();
-        HostRun.Do("tap UI_MENU/pnlMenuPlay/btnPlay");
-        HostRun.Do("tap btnModesClassic/button");
-        Commands.Wait(3);
-        foreach (var n in new[] { "Ann", "Bob", "Cid", "Dan", "Eve" }) HostRun.Do("online join " + n);
-        Commands.Wait(3);
-        foreach (var n in new[] { "Ann", "Bob", "Cid", "Dan", "Eve" }) HostRun.Do("online car " + n);
-        var ann = Init.targetsCarController.First(x => x.playerData.player.name == "Ann");
+        var ann = OnlineMatch("Ann", "Bob", "Cid", "Dan", "Eve");
         int view = ann.GetComponent<PhotonView>().viewID;
         var start = ann.transform.position;
         PhotonServer.RemoteSerialize(view, start + new Vector3(10, 0, 0), Quaternion.identity, 20f);

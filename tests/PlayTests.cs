@@ -85,6 +85,20 @@ public class PlayTests {
     }
 
     [Fact]
+    public void AnotherPlayersRoomIsJoinedAndItsMasterChoosesTheArena() {
+        HostRun.StartToMenu();
+        HostRun.Do("online create Host");
+        Search();
+        Commands.Wait(2);
+        Assert.False(PhotonNetwork.isMasterClient);
+        Assert.Contains("\"PLAYERS 2/6\"", Show("UI_CORE"));
+        HostRun.Do("online start Host Harbor");   // this client had picked Quarry
+        Commands.Wait(1);
+        Assert.Equal("Game", Scene);
+        Assert.Equal("Harbor", Game.Settings.ArenaID);
+    }
+
+    [Fact]
     public void PlayAgainStopsDisconnectCancelsAndMaxCcuRetriesAfterFiveSeconds() {
         HostRun.StartToMenu();
         Search();

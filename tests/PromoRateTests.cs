@@ -123,6 +123,16 @@ public class PromoRateTests {
     }
 
     [Fact]
+    public void InstalledAppsStayInstalledAtTheNextStart() {
+        HostRun.StartToMenu();
+        Assert.True(HostRun.Until(() => PromoManager.IsRemoteEnable));
+        HostRun.Do("app install " + Promoted);
+        AndroidJavaObject.InstalledPackages.Clear();   // the app's process ends: only the phone keeps it
+        Restart(new Dictionary<string, int> { { "GamesCount", 5 } });
+        Assert.False(Visible("PromoManager/promoMessage"));
+    }
+
+    [Fact]
     public void PromoEnableModesAndGameCount() {
         var off = new Dictionary<string, string> { { "PromoMode", "DISABLE" } };
         HostRun.Start(settings: off);

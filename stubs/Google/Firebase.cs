@@ -1,7 +1,10 @@
-// Stand-in for Firebase Unity SDK (FirebaseApp, Firebase.Auth, Firebase.Analytics): in-memory accounts per app, tasks completed at once, events logged in memory.
+// Stand-in for Firebase Unity SDK (FirebaseApp, Firebase.Auth, Firebase.Analytics): accounts per app (the default app's kept in a file across starts), tasks completed at once, events logged in memory.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Serialization;
 using System.Threading.Tasks;
 
 namespace Firebase
@@ -131,21 +134,22 @@ namespace Firebase.Auth
 
     public class FirebaseUser : IUserInfo
     {
-        internal readonly FirebaseAuth auth;
-        internal readonly List<ProviderInfo> providers = new List<ProviderInfo>();
-        internal string password, token;
-        internal bool deleted, verificationPending, verifiedOnServer;
+        internal FirebaseAuth auth;
+        [JsonInclude] internal List<ProviderInfo> providers = new List<ProviderInfo>();
+        [JsonInclude] internal string password, token;
+        [JsonInclude] internal bool deleted, verificationPending, verifiedOnServer;
         internal FirebaseUser(FirebaseAuth auth) { this.auth = auth; UserId = Guid.NewGuid().ToString("N").Substring(0, 28); }
+        [JsonConstructor] FirebaseUser() { }
 
-        public string UserId { get; }
+        [JsonInclude] public string UserId { get; private set; }
         public string ProviderId { get { return "firebase"; } }
-        public string Email { get; internal set; }
-        public string DisplayName { get; internal set; }
-        public Uri PhotoUrl { get; internal set; }
-        public string PhoneNumber { get; internal set; }
-        public bool IsAnonymous { get; internal set; }
-        public bool IsEmailVerified { get; internal set; }
-        public IEnumerable<IUserInfo> ProviderData { get { lock (auth.gate) return providers.ToList<IUserInfo>(); } }
+        [JsonInclude] public string Email { get; internal set; }
+        [JsonInclude] public string DisplayName { get; internal set; }
+        [JsonInclude] public Uri PhotoUrl { get; internal set; }
+        [JsonInclude] public string PhoneNumber { get; internal set; }
+        [JsonInclude] public bool IsAnonymous { get; internal set; }
+        [JsonInclude] public bool IsEmailVerified { get; internal set; }
+        [JsonIgnore] public IEnumerable<IUserInfo> ProviderData { get { lock (auth.gate) return providers.ToList<IUserInfo>(); } }
 
         internal ProviderInfo Provider(string providerId) { return providers.FirstOrDefault(p => p.ProviderId == providerId); }
 
@@ -165,6 +169,7 @@ namespace Firebase.Auth
     {
         static readonly Dictionary<FirebaseApp, FirebaseAuth> byApp = new Dictionary<FirebaseApp, FirebaseAuth>();
         public static readonly List<string> Outbox = new List<string>();   // host/tests: mails and SMS sent ("verify <email>", "reset <email>", "sms <phone> <code>")
+        static string stateFile;
         internal readonly object gate = new object();
         readonly List<FirebaseUser> users = new List<FirebaseUser>();
         int tokens;
@@ -174,7 +179,24 @@ namespace Firebase.Auth
         public event EventHandler StateChanged;
         public event EventHandler IdTokenChanged;
 
-        FirebaseAuth(FirebaseApp app) { App = app; }
+        FirebaseAuth(FirebaseApp app)
+        {
+            App = app;
+            if (!Kept || !File.Exists(StateFile)) return;
+            var lines = File.ReadAllLines(StateFile);
+            users.AddRange(JsonSerializer.Deserialize<List<FirebaseUser>>(lines[1]));
+            foreach (var u in users) u.auth = this;
+            CurrentUser = users.FirstOrDefault(u => u.UserId == lines[0]);
+        }
+
+        // host: the file the phone keeps the default app's accounts and signed-in user in; setting it is a new start of the app
+        public static string StateFile { get { return stateFile; } set { lock (byApp) { stateFile = value; byApp.Clear(); } } }
+        bool Kept { get { return StateFile != null && App == FirebaseApp.DefaultInstance; } }
+
+        void Save()
+        {
+            if (Kept) lock (gate) File.WriteAllLines(StateFile, new[] { CurrentUser?.UserId ?? "", JsonSerializer.Serialize(users) });
+        }
 
         public static FirebaseAuth DefaultInstance { get { return GetAuth(FirebaseApp.DefaultInstance); } }
 
@@ -198,6 +220,7 @@ namespace Firebase.Auth
                 if (user == null) return false;
                 user.verificationPending = false;
                 user.verifiedOnServer = true;
+                Save();
                 return true;
             }
         }
@@ -248,6 +271,7 @@ namespace Firebase.Auth
 
         void Raise(bool state)
         {
+            Save();
             if (state) StateChanged?.Invoke(this, EventArgs.Empty);
             IdTokenChanged?.Invoke(this, EventArgs.Empty);
         }
@@ -437,6 +461,7 @@ namespace Firebase.Auth
             {
                 if (user.deleted) return Fail(AuthError.UserNotFound);
                 user.IsEmailVerified = user.verifiedOnServer;
+                Save();
                 return Task.CompletedTask;
             }
         }
@@ -448,6 +473,7 @@ namespace Firebase.Auth
                 if (user.deleted) return Fail(AuthError.UserNotFound);
                 if (string.IsNullOrEmpty(user.Email)) return Fail(AuthError.MissingEmail);
                 user.verificationPending = true;
+                Save();
             }
             Post("verify " + user.Email);
             return Task.CompletedTask;
@@ -464,6 +490,7 @@ namespace Firebase.Auth
                 user.IsEmailVerified = user.verifiedOnServer = user.verificationPending = false;
                 var p = user.Provider("password");
                 if (p != null) p.UserId = p.Email = email;
+                Save();
                 return Task.CompletedTask;
             }
         }
@@ -477,6 +504,7 @@ namespace Firebase.Auth
                 if (e != AuthError.None) return Fail(e);
                 if (user.Provider("password") == null) AddProvider(user, new Identity { provider = "password", uid = user.Email, email = user.Email });
                 user.password = password;
+                Save();
                 return Task.CompletedTask;
             }
         }
@@ -488,6 +516,7 @@ namespace Firebase.Auth
                 if (user.deleted) return Fail(AuthError.UserNotFound);
                 if (profile.DisplayName != null) user.DisplayName = profile.DisplayName;
                 if (profile.PhotoUrl != null) user.PhotoUrl = profile.PhotoUrl;
+                Save();
                 return Task.CompletedTask;
             }
         }

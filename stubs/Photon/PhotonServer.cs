@@ -21,7 +21,7 @@ public static class PhotonServer {
     internal static RoomInfo[] roomList = new RoomInfo[0];
     static readonly List<RoomData> rooms = new List<RoomData>();
     static readonly Dictionary<int, PhotonView> views = new Dictionary<int, PhotonView>();
-    static readonly Dictionary<int, object[]> serialized = new Dictionary<int, object[]>();
+    static readonly Dictionary<int, object[]> serialized = new Dictionary<int, object[]>(), remoteSent = new Dictionary<int, object[]>();
     static List<Action> incoming = new List<Action>(), ready = new List<Action>();
     static PhotonHandler handler;
     static int refuseConnects, nextSubId;
@@ -33,7 +33,7 @@ public static class PhotonServer {
 
     #region Server-side API (host and tests)
     public static void Reset() {
-        rooms.Clear(); serialized.Clear(); incoming.Clear(); ready.Clear();
+        rooms.Clear(); serialized.Clear(); remoteSent.Clear(); incoming.Clear(); ready.Clear();
         state = Net.Disconnected; current = null; localRoom = null; roomList = new RoomInfo[0];
         Local = new PhotonPlayer(true, -1, "");
         refuseConnects = nextSubId = 0; listPending = false; nextSerialize = 0; Reachable = true;
@@ -124,13 +124,29 @@ public static class PhotonServer {
         if (current == null || owner == null || owner.room != current) { Debug.LogError("PhotonServer: RemoteInstantiate needs an owner in the local room."); return null; }
         var prefab = Resources.Load<GameObject>(prefabName);
         if (prefab == null) { Debug.LogError("PhotonServer: no prefab '" + prefabName + "' in Resources."); return null; }
-        return Spawn(prefab, position, rotation, owner, data);
+        var go = Spawn(prefab, position, rotation, owner, data);
+        foreach (var v in go.GetComponentsInChildren<PhotonView>(true)) RemoteMove(v.viewID, v.transform.position);
+        return go;
     }
 
+    /// <summary>The remote owner's view sends these values now and at every send tick after (until new ones).</summary>
     public static void RemoteSerialize(int viewID, params object[] values) {
         PhotonView v;
         if (!views.TryGetValue(viewID, out v) || !v) { Debug.LogWarning("PhotonServer: no PhotonView " + viewID + " to receive serialized data."); return; }
+        remoteSent[viewID] = values;
         Serialize(v, new PhotonStream(false, values));
+    }
+
+    /// <summary>The remote owner's copy of the object moves to position (turned as here) and sends what its scripts write there.</summary>
+    public static void RemoteMove(int viewID, Vector3 position) {
+        PhotonView v;
+        if (!views.TryGetValue(viewID, out v) || !v || v.isMine) { Debug.LogWarning("PhotonServer: no remote PhotonView " + viewID + " to move."); return; }
+        var here = v.transform.position;
+        var s = new PhotonStream(true, null);
+        v.transform.position = position;
+        Serialize(v, s);
+        v.transform.position = here;
+        if (s.ToArray().Length > 0) RemoteSerialize(viewID, s.ToArray());
     }
 
     public static object[] LastSerialized(int viewID) { object[] d; return serialized.TryGetValue(viewID, out d) ? d : null; }
@@ -382,6 +398,8 @@ public static class PhotonServer {
             Serialize(v, s);
             if (s.ToArray().Length > 0) serialized[v.viewID] = s.ToArray();
         }
+        PhotonView r;
+        foreach (var kv in remoteSent.ToList()) if (views.TryGetValue(kv.Key, out r) && r && !r.isMine) Serialize(r, new PhotonStream(false, kv.Value));
     }
     #endregion
 }
