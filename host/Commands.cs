@@ -179,13 +179,15 @@ public static class Commands {
         // A scene object without UI: where it and its active children stand, and what they show.
         if (under != null && under.GetComponentInParent<Canvas>() == null) {
             sb.Clear();
-            foreach (var t in under.GetComponentsInChildren<Transform>())
-                sb.Append(Path(t.gameObject)).Append(" : [at ").Append(V(t.position)).Append(" rot ").Append(V(t.eulerAngles)).Append("] ").Append(Seen(t.gameObject)).Append('\n');
+            foreach (var t in under.GetComponentsInChildren<Transform>()) {
+                var seen = Seen(t.gameObject);
+                sb.Append(Path(t.gameObject)).Append(" : [at ").Append(V(t.position)).Append(" rot ").Append(V(t.eulerAngles)).Append(seen.Length > 0 ? "] " + seen : "]").Append('\n');
+            }
         }
-        return string.Join("\n", sb.ToString().Split('\n').Select(l => l.TrimEnd())).TrimEnd();
+        return sb.ToString().TrimEnd();
     }
 
-    static string V(Vector3 v) { return string.Join(",", new[] { v.x, v.y, v.z }.Select(f => f.ToString("0.##", CultureInfo.InvariantCulture))); }
+    static string V(Vector3 v) { return string.Join(",", new[] { v.x, v.y, v.z }.Select(UIInput.F)); }
 
     static void ShowTree(GameObject go, StringBuilder sb) {
         if (!go.activeInHierarchy) return;
