@@ -49,9 +49,8 @@ public class AdmobSettings : ScriptableObject
 	[SerializeField] AdSourcePlatform adSources;
 	public static AdSource AdSourceCurrent
 	{
-		// Reads the static field, not Instance, so it throws until Instance has been read once;
-		// also throws if the current platform or version has no entry.
-		get { return instance.adSources[CORE.Platform][CORE.Version]; }
+		// Throws if the current platform or version has no entry.
+		get { return Instance.adSources[CORE.Platform][CORE.Version]; }
 	}
 
 	//Banner Settings

@@ -93,13 +93,16 @@ public class ApplicationManager  {
 
     public static void OpenAppInStore(ApplicationIdentifier identifier)
     {
-        Application.OpenURL("market://details?id=" + identifier.BundleID);
+        // iOS opens the App Store page of the iOS app id; other platforms open Google Play.
+        Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer
+            ? "itms-apps://itunes.apple.com/app/id" + identifier.IOSAppID
+            : "market://details?id=" + identifier.BundleID);
     }
 
     public static void WriteReview(ApplicationIdentifier identifier)
     {
         // Opens the same store page as OpenAppInStore, where the user can leave a rating.
-        Application.OpenURL("market://details?id=" + identifier.BundleID);
+        OpenAppInStore(identifier);
     }
     public void AppStoreClosed()
     {

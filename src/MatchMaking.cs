@@ -93,6 +93,12 @@ public class MatchMaking : MonoBehaviour
 
     public static void StopGame()
     {
+        // A restart still waiting after a CCU refusal is cancelled too.
+        if (main && main.coroutineRestart != null)
+        {
+            main.StopCoroutine(main.coroutineRestart);
+        }
+
         if (PhotonNetwork.connected && Game.IsOnline)
         {
             PhotonNetwork.Disconnect();

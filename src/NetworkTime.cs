@@ -32,13 +32,16 @@ public class NetworkTime
     {
         if (available)
         {
-            // On DNS or connect failure this returns default(DateTime) yet is still stored and
-            // reported as success.
+            // On a failed lookup or exchange this returns default(DateTime), and the failure has
+            // already been reported.
             DateTime _t = GetNetwordTime();
-            UpdatedTime = _t;
-            SecondsBeforeUpdate = UnityEngine.Time.realtimeSinceStartup;
+            if (_t != default(DateTime))
+            {
+                UpdatedTime = _t;
+                SecondsBeforeUpdate = UnityEngine.Time.realtimeSinceStartup;
 
-            OnUpdate(true);
+                OnUpdate(true);
+            }
         }else{
             OnUpdate(false);
         }
@@ -85,19 +88,20 @@ public class NetworkTime
         System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket (System.Net.Sockets.AddressFamily.InterNetwork,
                                         System.Net.Sockets.SocketType.Dgram, System.Net.Sockets.ProtocolType.Udp);
 
+        // A lost reply ends the wait after three seconds instead of blocking for ever.
+        socket.ReceiveTimeout = 3000;
+
         try {
             socket.Connect (ipEndPoint);
+            socket.Send(ntpData);
+            socket.Receive(ntpData);
         } catch {
             OnUpdate.Invoke(false);
             BestServerID++;
             return default;
+        } finally {
+            socket.Close();
         }
-         
-
-         socket.Send(ntpData);
-         // Blocks the calling thread with no timeout until a reply arrives.
-         socket.Receive(ntpData);
-         socket.Close();
  
          //Offset to get to the "Transmit Timestamp" field (time at which the reply 
          //departed the server for the client, in 64-bit timestamp format."

@@ -17,6 +17,7 @@ public class PlayerSync : Photon.MonoBehaviour {
     private float frontWheelAngle;
     private Coroutine changeInterpolationCo;
     private bool ignoreInterpolation;
+    private bool inited;
 
     void Awake() {}
 
@@ -70,7 +71,7 @@ public class PlayerSync : Photon.MonoBehaviour {
     }
 
     void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info) {
-        if (!CORE.InGame && !Game.IsOnline)
+        if (!CORE.InGame || !Game.IsOnline)
             return;
 
         // The write order must match the read order below: position, rotation, steer angle.
@@ -112,8 +113,10 @@ public class PlayerSync : Photon.MonoBehaviour {
     }
 
     void Init() {
-        if (!CORE.InGame || !Game.IsOnline)
+        // A car instantiated over the network is set up from OnPhotonInstantiate; Start then skips.
+        if (!CORE.InGame || !Game.IsOnline || inited)
             return;
+        inited = true;
 
         if (Game.IsOnline) {
             if (photonView.isMine) {

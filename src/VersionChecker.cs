@@ -60,7 +60,10 @@ public class VersionChecker : MonoBehaviour {
             if (!Regex.IsMatch(x, @"^(\d+\.)?(\d+\.)?(\*|\d+)$"))
                 return;
             //------------------------------------------------------
-            var actual = new Version(x);
+            // The pattern also lets through "5" or "1.*", which are no Version; those are skipped.
+            Version actual;
+            if (!Version.TryParse(x, out actual))
+                return;
             // Application.version must also parse as a Version or this throws inside the callback.
             var local = new Version(Application.version);
             //------------------------------------------------------

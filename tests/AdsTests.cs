@@ -164,6 +164,20 @@ public class AdsTests {
             Commands.Step(3);
             Assert.Equal(before, Currency.Get(CURRENCY.CASH) + Currency.Get(CURRENCY.COINS));
             Assert.Equal(watch + " : [button]", Commands.Execute("show " + watch).Split('\n')[0]);
+
+            // A video that fails to load is asked for again after a pause, not every frame, and one
+            // asked for is shown once it loads.
+            MobileAds.AutoClose = true;
+            MobileAds.LoadError = Admob.Banner.OnAdNoFill;
+            int failed = 0, rewarded = 0;
+            AdmobAd.rewardedVideo.OnAdFailedToLoad += (s, e) => failed++;
+            AdmobAd.rewardedVideo.Load();
+            Commands.Wait(2);
+            Assert.Equal(1, failed);
+            AdmobAd.rewardedVideo.Show(() => rewarded++);
+            MobileAds.LoadError = null;
+            Commands.Wait(6);
+            Assert.Equal(1, rewarded);
         } finally { FreshAds(); }
     }
 }

@@ -130,6 +130,17 @@ public class PlayTests {
         Commands.Wait(1.5f);
         Assert.True(PhotonNetwork.inRoom);
         Assert.Contains("\"PLAYERS 1/6\"", Show("UI_CORE"));
+
+        // Play again during the wait cancels the retry.
+        HostRun.Do("tap pnlMenuPlay/btnPlay");
+        Commands.Wait(1);
+        HostRun.Do("online refuse");
+        Search();
+        Commands.Wait(2);
+        HostRun.Do("tap pnlMenuPlay/btnPlay");
+        Commands.Wait(5);
+        Assert.False(UI_MENU.IsPlaying);
+        Assert.False(PhotonNetwork.connected);
     }
 
     [Fact]

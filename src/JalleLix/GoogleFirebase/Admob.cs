@@ -155,6 +155,7 @@ namespace JalleLix.GoogleFirebase
                 isLoaded = false;
                 UnSubscribeBannerEvents();
                 banner.Destroy();
+                banner = null;
                 AdmobBannerSpace.SetBannerSpace(false);
             }
 
@@ -541,6 +542,8 @@ namespace JalleLix.GoogleFirebase
             {
                 UnSubscribeInterstitialEvents();
                 interstitial.Destroy();
+                interstitial = null;
+                isLoading = false;
             }
 
             #endregion
@@ -724,6 +727,7 @@ namespace JalleLix.GoogleFirebase
 
             private System.Action reward = null;
             private bool showOnLoad = false;
+            private const float ReloadDelay = 5f;
 
 
             #region rewarded video
@@ -940,13 +944,20 @@ namespace JalleLix.GoogleFirebase
             }
 
             /// <summary>
-            /// A failed load starts another load immediately, before listeners are told of the
-            /// failure.
+            /// A failed load starts another load after ReloadDelay seconds, keeping showOnLoad, so
+            /// a video asked for is still shown once it loads. Listeners are told of the failure at
+            /// once.
             /// </summary>
             private void onAdFailedToLoad(object sender, GoogleMobileAds.Api.AdFailedToLoadEventArgs args)
             {
-                Load();
+                JalleLix.Tools.UnityThread.Run(ReloadNumerator());
                 AdFailedToLoad(sender, args);
+            }
+
+            private System.Collections.IEnumerator ReloadNumerator()
+            {
+                yield return new WaitForSecondsRealtime(ReloadDelay);
+                Load(showOnLoad);
             }
 
             private void onAdLeavingApplication(object sender, System.EventArgs args)

@@ -240,9 +240,11 @@ namespace JalleLix.GoogleFirebase
         /// </summary>
         public static void Init()
         {
-            // AuthInit must run first: every other method uses the static auth it assigns.
-            AuthInit();
+            // Play Games is activated first, because a restored user with Play Games linked
+            // re-authenticates through it from AuthInit. Every later call uses the static auth
+            // that AuthInit assigns.
             GooglePlayInit();
+            AuthInit();
             FacebookAuthInit();
             TwitterAuthInit();
         }
@@ -638,6 +640,8 @@ namespace JalleLix.GoogleFirebase
                 Debug.Log("Phone Code is empty, try again or open new phone number sending operation");
                 return;
             }
+            // The code id is kept across starts, the provider is not, so it is fetched here too.
+            phoneAuthProvider = PhoneAuthProvider.GetInstance(auth);
             // Signed out: the phone credential signs in. Signed in: it is linked to the current
             // account as an extra provider.
             if (!Results.SignedIn)
