@@ -96,10 +96,10 @@ public class CLASSES : MonoBehaviour {
 
     /// <summary>
     /// Picks a numeric format string: 1500 gives "1.5K", 2500000 gives "2.5M", 999 or less gives
-    /// "999". Exactly 1000000000 falls through to the plain format.
+    /// "999"; exactly 1000000000 gives "1B".
     /// </summary>
     public static string GetFormat(float value) {
-        return Mathf.Abs(value) > 999 && Mathf.Abs(value) < 1000000 ? "0,.##K" : Mathf.Abs(value) > 999999 && Mathf.Abs(value) < 1000000000 ? "0,,.##M" : Mathf.Abs(value) > 1000000000 ? "0,,,.##B" : "0.#";
+        return Mathf.Abs(value) > 999 && Mathf.Abs(value) < 1000000 ? "0,.##K" : Mathf.Abs(value) > 999999 && Mathf.Abs(value) < 1000000000 ? "0,,.##M" : Mathf.Abs(value) >= 1000000000 ? "0,,,.##B" : "0.#";
     }
 
     #endregion

@@ -130,6 +130,7 @@ public class MESSAGE : MonoBehaviour {
     }
 
     public static void MsgExit() {
+        if (!main) return;
         if (main.permanentMessage) { return; }
         // Works as a toggle: a second call while the exit prompt is open closes it and clears the
         // flag.

@@ -22,9 +22,9 @@ public class RewardsDailyContent : MonoBehaviour
 
     public void Init(RewardsDaily.RewardsDailyItem reward)
     {
-        // "0 000" groups the thousands, so 5000 shows as "5 000"; car rewards stay hidden behind
-        // "?".
-        textReward.text = reward.rewardType == RewardDailyType.MONEY ? reward.moneyOrCarId.ToString("0 000") : "?";
+        // "# ##0" groups the thousands, so 5000 shows as "5 000" and, trimmed, 500 as "500"; car
+        // rewards stay hidden behind "?".
+        textReward.text = reward.rewardType == RewardDailyType.MONEY ? reward.moneyOrCarId.ToString("# ##0").Trim() : "?";
         textDays.text = "Day " + reward.day;
         imageCoins.gameObject.SetActive(reward.rewardType == RewardDailyType.MONEY);
         imageCar.gameObject.SetActive(reward.rewardType == RewardDailyType.CAR);

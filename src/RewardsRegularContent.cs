@@ -90,6 +90,10 @@ public class RewardsRegularContent : MonoBehaviour
             {
                 textClaim.text = new DateTime().Add(CountTimer).ToLongTimeString();
             }
+            else
+            {
+                Activate(RewardRegularState.CLAIM);
+            }
         }
     }
     private void ButtonReward()

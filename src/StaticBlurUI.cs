@@ -52,8 +52,8 @@ public class StaticBlurUI : MonoBehaviour
     }
     public void RenderBlur(UnityAction postAction)
     {
-        // Needs StaticBlurUICamera.main to exist, unlike the other overload, which checks for it.
-        RenderBlur(StaticBlurUICamera.main.ImageQuality, postAction);
+        // Without a blur camera the quality is unused: the other overload falls back to the overlay.
+        RenderBlur(StaticBlurUICamera.main ? StaticBlurUICamera.main.ImageQuality : 1, postAction);
     }
 
     public void StopBlur()
@@ -75,7 +75,9 @@ public class StaticBlurUI : MonoBehaviour
 
         // Kept transparent while the camera draws into the texture, so no half-drawn frame shows.
         rawImage.color = new Color(1, 1, 1, 0);
-        // Quality scales the resolution: 0.5 on 1920x1080 gives a 960x540 texture.
+        // Quality scales the resolution: 0.5 on 1920x1080 gives a 960x540 texture. The texture of
+        // an earlier render is released first.
+        Destroy(renderTexture);
         renderTexture = new RenderTexture((int)(Screen.width * quality), (int)(Screen.height * quality), 24);
         StaticBlurUICamera.main.CameraMain.targetTexture = renderTexture;
         rawImage.texture = renderTexture;

@@ -212,8 +212,8 @@ public class UI_MENU : MonoBehaviour
             go.transform.SetParent(carPos);
             Rigidbody gorb = go.GetComponent<Rigidbody>();
             gorb.constraints = RigidbodyConstraints.FreezePositionX;
-            // This assignment replaces the previous one, so only FreezeRotationX stays in effect.
-            gorb.constraints = RigidbodyConstraints.FreezeRotationX;
+            // Added to the position freeze, so both FreezePositionX and FreezeRotationX stay in effect.
+            gorb.constraints |= RigidbodyConstraints.FreezeRotationX;
             cars.Add(go);
             go.SetActive(false);
             // carManager must point at the car just spawned, because CarCustomization reads

@@ -155,6 +155,7 @@ public class UI_RATE : MonoBehaviour, IDragHandler, IPointerDownHandler
     }
 
 	void Close(){
+		if (message.actionClose != null) message.actionClose();
 		staticBlurUI.StopBlur();
 		Destroy (pnlMain.gameObject);
 	    Resources.UnloadUnusedAssets();
@@ -167,6 +168,7 @@ public class UI_RATE : MonoBehaviour, IDragHandler, IPointerDownHandler
 			IsRated = true;
             RateSystem.OpenAppInMarket();
 		}
+		if (message.actionRate != null) message.actionRate();
 		Close();
 	}
 }

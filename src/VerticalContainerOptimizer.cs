@@ -47,8 +47,9 @@ public class VerticalContainerOptimizer : MonoBehaviour
         }
        
 
-        // Average step between items: first y 0, last y -400 and count 5 give 100.
-        float gap = ((lastItemRect.anchoredPosition.y - firstItemRect.anchoredPosition.y) / (count - 1)) * -1;
+        // Average step between items: first y 0, last y -400 and count 5 give 100; a single item
+        // gives no step.
+        float gap = ((lastItemRect.anchoredPosition.y - firstItemRect.anchoredPosition.y) / Mathf.Max(count - 1, 1)) * -1;
         // ROW adds extraHeight once per child; FULL adds it once.
         float ex = extraHeightType == HeightType.FULL ? extraHeight : extraHeight * container.childCount;
         float sizeWidth = container.sizeDelta.x + extraWidth;

@@ -135,11 +135,11 @@ public class ComponentsTests {
     [Fact]
     public void ContainerHeightIsItsItemsSpanPlusOneStepAndExtraPerRowOrOnce() {
         HostRun.StartToMenu();
-        float Height(VerticalContainerOptimizer.HeightType type) {
+        float Height(VerticalContainerOptimizer.HeightType type, int n = 5) {
             var list = Inspector.Panel("list", T("Canvas"), typeof(ScrollRect));
             var content = Inspector.Panel("content", list);
             list.GetComponent<ScrollRect>().content = content;
-            for (int i = 0; i < 5; i++) Inspector.Panel("item" + i, content).anchoredPosition = new Vector2(0, -20 - 100 * i);
+            for (int i = 0; i < n; i++) Inspector.Panel("item" + i, content).anchoredPosition = new Vector2(0, -20 - 100 * i);
             var opt = list.gameObject.AddComponent<VerticalContainerOptimizer>();
             opt.extraHeightType = type; opt.extraHeight = 10; opt.extraWidth = 5;
             Commands.Step(1);
@@ -149,11 +149,19 @@ public class ComponentsTests {
         }
         Assert.Equal(420 + 100 - 20 + 10, Height(VerticalContainerOptimizer.HeightType.FULL));
         Assert.Equal(420 + 100 - 20 + 50, Height(VerticalContainerOptimizer.HeightType.ROW));
+        Assert.Equal(10, Height(VerticalContainerOptimizer.HeightType.FULL, 1));
     }
 
     [Fact]
     public void WindowsFallBackToTheDimOverlayWithoutTheBlurCamera() {
         HostRun.StartToMenu();
+        // Rendering the banner's blur again releases the texture of the earlier render.
+        var shown = Commands.Find("StartPromo/blurUI").GetComponent<RawImage>();
+        var first = shown.texture;
+        StartPromo.Show();
+        Commands.Step(3);
+        Assert.True(first == null && shown.texture != null);
+
         Object.DestroyImmediate(Camera.main.GetComponent<StaticBlurUICamera>());
         HostRun.Do("tap btnSettings");
         Commands.Wait(0.5f);
@@ -162,6 +170,11 @@ public class ComponentsTests {
         HostRun.Do("tap pnlSettings/btnClose");
         Commands.Wait(0.5f);
         Assert.DoesNotContain("UI_SETTINGS/staticBlurUI", HostRun.Screen());
+
+        // A menu that never had a blur camera: the window still opens over the overlay.
+        typeof(StaticBlurUICamera).GetField("_main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        HostRun.Do("tap btnSettings");
+        Assert.True(Commands.Find("UI_SETTINGS/pnlSettings").activeInHierarchy);
     }
 
     [Fact]

@@ -72,11 +72,19 @@ public class PromoRateTests {
         Assert.False(RatePanel());
         Assert.Empty(Application.OpenedUrls);
 
+        // A caller's callbacks hear of "Later" and of the rating (the panel then closes too).
+        string calls = "";
+        RateSystem.Show(new UI_RATE.RateMessage { actionRate = () => calls += "rate ", actionClose = () => calls += "close " });
+        Commands.Wait(1);
+        HostRun.Do("tap pnlRate/btnClose");
+        Assert.Equal("close ", calls);
+
         // No stars touched counts as a top rating.
         Restart(Games(15));
         HostRun.Do("tap pnlRate/btnRate");
         Assert.Contains(Store, Application.OpenedUrls);
         Assert.True(UI_RATE.IsRated);
+        Assert.Equal("close rate close ", calls);
     }
 
     [Fact]

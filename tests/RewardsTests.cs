@@ -135,6 +135,8 @@ public class RewardsTests {
             Open();
             Assert.NotEqual("Claim", TimeCard());
             HostRun.Do("later 60");
+            Commands.Wait(1);
+            Assert.Equal("Claim", TimeCard());   // the open card turns claimable by itself
         }
         Assert.Equal("x5", Txt("timeReward/textBust"));
     }
