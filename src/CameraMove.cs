@@ -79,11 +79,11 @@ public class CameraMove : MonoBehaviour {
 			}
 			//поворот камеры к конечной точке
 			if (transform.eulerAngles != Target.eulerAngles) {
-				// Gaps are absolute, so each Euler angle only ever increases. eulerAngles are read
-				// in the 0–360 range.
-				resRA = Mathf.Abs (transform.eulerAngles.x - Target.eulerAngles.x);
-				resRB = Mathf.Abs (transform.eulerAngles.y - Target.eulerAngles.y);
-				resRC = Mathf.Abs (transform.eulerAngles.z - Target.eulerAngles.z);
+				// Gaps are the shortest signed turns, so each Euler angle eases toward the target
+				// across the 0–360 wrap.
+				resRA = Mathf.DeltaAngle (transform.eulerAngles.x, Target.eulerAngles.x);
+				resRB = Mathf.DeltaAngle (transform.eulerAngles.y, Target.eulerAngles.y);
+				resRC = Mathf.DeltaAngle (transform.eulerAngles.z, Target.eulerAngles.z);
 				//поворот по оси Х
 				moveRA = resRA / speedRot;
 				moveRB = resRB / speedRot;
@@ -92,9 +92,9 @@ public class CameraMove : MonoBehaviour {
 				rotB = transform.eulerAngles.y + moveRB;
 				rotC = transform.eulerAngles.z + moveRC;
 				transform.rotation = Quaternion.Euler (rotA, rotB, rotC);
-				if (Mathf.Abs (transform.eulerAngles.x - Target.eulerAngles.x) < 0.01f) {
-					if (Mathf.Abs (transform.eulerAngles.y - Target.eulerAngles.y) < 0.01f) {
-						if (Mathf.Abs (transform.eulerAngles.z - Target.eulerAngles.z) < 0.01f) {
+				if (Mathf.Abs (Mathf.DeltaAngle (transform.eulerAngles.x, Target.eulerAngles.x)) < 0.01f) {
+					if (Mathf.Abs (Mathf.DeltaAngle (transform.eulerAngles.y, Target.eulerAngles.y)) < 0.01f) {
+						if (Mathf.Abs (Mathf.DeltaAngle (transform.eulerAngles.z, Target.eulerAngles.z)) < 0.01f) {
 							transform.rotation = Quaternion.Euler (Target.eulerAngles.x, Target.eulerAngles.y, Target.eulerAngles.z);
 							// Lights go off only once the rotation has settled.
 							for (int i=0; i < Lights.Length;i++){
@@ -135,10 +135,10 @@ public class CameraMove : MonoBehaviour {
 					}
 				}
 				//поворот камеры к конечной точке
-				if (transform.eulerAngles != WorkTargets[n].eulerAngles) {
-					resRA = Mathf.Abs (transform.eulerAngles.x - WorkTargets[n].eulerAngles.x);
-					resRB = Mathf.Abs (transform.eulerAngles.y - WorkTargets[n].eulerAngles.y);
-					resRC = Mathf.Abs (transform.eulerAngles.z - WorkTargets[n].eulerAngles.z);
+				if (transform.eulerAngles != WorkTargets[n].eulerAngles || transform.position == WorkTargets[n].position) {
+					resRA = Mathf.DeltaAngle (transform.eulerAngles.x, WorkTargets[n].eulerAngles.x);
+					resRB = Mathf.DeltaAngle (transform.eulerAngles.y, WorkTargets[n].eulerAngles.y);
+					resRC = Mathf.DeltaAngle (transform.eulerAngles.z, WorkTargets[n].eulerAngles.z);
 					//поворот по оси Х
 					moveRA = resRA / speedRot;
 					moveRB = resRB / speedRot;
@@ -148,10 +148,10 @@ public class CameraMove : MonoBehaviour {
 					rotC = transform.eulerAngles.z + moveRC;
 					transform.rotation = Quaternion.Euler (rotA, rotB, rotC);
 					// Waypoint rotation snaps within 0.1 degree, looser than the 0.01 of
-					// single-target mode.
-					if (Mathf.Abs (transform.eulerAngles.x - WorkTargets[n].eulerAngles.x) < 0.1f) {
-						if (Mathf.Abs (transform.eulerAngles.y - WorkTargets[n].eulerAngles.y) < 0.1f) {
-							if (Mathf.Abs (transform.eulerAngles.z - WorkTargets[n].eulerAngles.z) < 0.1f) {
+					// single-target mode, once the position has arrived too.
+					if (Mathf.Abs (Mathf.DeltaAngle (transform.eulerAngles.x, WorkTargets[n].eulerAngles.x)) < 0.1f) {
+						if (Mathf.Abs (Mathf.DeltaAngle (transform.eulerAngles.y, WorkTargets[n].eulerAngles.y)) < 0.1f) {
+							if (Mathf.Abs (Mathf.DeltaAngle (transform.eulerAngles.z, WorkTargets[n].eulerAngles.z)) < 0.1f && transform.position == WorkTargets[n].position) {
 								transform.rotation = Quaternion.Euler (WorkTargets[n].eulerAngles.x, WorkTargets[n].eulerAngles.y, WorkTargets[n].eulerAngles.z);
 								// Advances while a next waypoint exists. After the last one,
 								// movement stops and the lights go off.

@@ -15,12 +15,12 @@ public class CarLight : MonoBehaviour
     List<LensLerp> lensLerp;
 
     /// <summary>
-    /// Opacity is written to the projector before the object is toggled, so it is set even when the
-    /// light is switched off.
+    /// Opacity is written to the projector, when one is assigned, before the object is toggled, so it
+    /// is set even when the light is switched off.
     /// </summary>
     public void SetActive(bool active, float intensity)
     {
-        _ligth.ShadowOpacity = intensity;
+        if (_ligth != null) _ligth.ShadowOpacity = intensity;
         gameObject.SetActive(active);
 
         if (changeMaterial != null) changeMaterial.Enable(active);
@@ -28,12 +28,13 @@ public class CarLight : MonoBehaviour
 
     public void SetActive(bool active)
     {
-        SetActive(active, _ligth.ShadowOpacity);
+        SetActive(active, _ligth != null ? _ligth.ShadowOpacity : 0f);
     }
 
     public void SetLensFlaresBrightness(float value)
     {
         _lensFlare.brightness = value;
+        maxBrightness = value;
     }
 
     void Start()

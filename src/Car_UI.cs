@@ -15,16 +15,16 @@ public class CAR_UI : MonoBehaviour
 
     public void Arrow(bool enable)
     {
-        // The check reads activeInHierarchy. While a parent is inactive, a call with false returns
-        // here and leaves this object's own active flag unchanged.
-        if (imgArrow.gameObject.activeInHierarchy == enable)
+        // The check reads the object's own active flag, so a call with false takes effect even
+        // while a parent is inactive.
+        if (imgArrow.gameObject.activeSelf == enable)
             return;
         imgArrow.gameObject.SetActive(enable);
     }
 
     public void NickName(bool enable)
     {
-        if (txtNickName.gameObject.activeInHierarchy == enable)
+        if (txtNickName.gameObject.activeSelf == enable)
             return;
         txtNickName.gameObject.SetActive(enable);
     }

@@ -175,8 +175,7 @@ public class CUSTOMIZATION : MonoBehaviour
     }
 
     /// <summary>
-    /// The shadow brightness record is not removed here, so a saved brightness still wins over
-    /// stock on the next Load.
+    /// Removes every saved record of this car, so the next Load takes the stock settings.
     /// </summary>
     public void Delete()
     {
@@ -197,6 +196,7 @@ public class CUSTOMIZATION : MonoBehaviour
         CARS.CaliperColorDelete(settings.id);
 
         CARS.ShadowColorDelete(settings.id);
+        CARS.ShadowBrightnessDelete(settings.id);
     }
 
     /// <summary>

@@ -127,7 +127,7 @@ public class FinishHingeJoint : MonoBehaviour
         transform.Translate(new Vector3(0, speedBoom, 0) * Time.deltaTime);
         speedBoom--;
         yield return new WaitForSeconds(.5f);
-        transform.localRotation = new Quaternion(Random.Range(0, 359), Random.Range(0, 359), Random.Range(0, 359), 1);
+        transform.localRotation = Quaternion.Euler(Random.Range(0, 359), Random.Range(0, 359), Random.Range(0, 359));
         isCrashed = true;
         // The detached part is removed 5 seconds after its random spin.
         Destroy(gameObject, 5.0F);

@@ -35,7 +35,7 @@ public class MainArrowFollow : MonoBehaviour
                 rotY = Target.transform.eulerAngles.y + 180f;
                 posY = 10f;
             }
-            else
+            else if (!cam)
             {
                 posY = transform.position.y;
             }

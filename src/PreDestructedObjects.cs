@@ -32,7 +32,8 @@ public class PreDestructedObjects : MonoBehaviour
 		{
 			foreach (var item in parts)
 			{
-				transforms.Add(item.transform);
+				// The search also returns this object when it has a renderer, already added above.
+				if (item.transform != transform) transforms.Add(item.transform);
 			}
 		}
 		foreach (var item in transforms)

@@ -184,7 +184,7 @@ public class RCCCarCamera : MonoBehaviour
             return;
 
         int current = GameInit.main.targets.IndexOf(playerTransform.gameObject);
-        int nextIndex = (current == 0) ? GameInit.main.targets.Count-1 : current-1;
+        int nextIndex = (current <= 0) ? GameInit.main.targets.Count-1 : current-1;
 
         ChangeTarget(GameInit.main.targets[nextIndex]);
     }
@@ -222,6 +222,7 @@ public class RCCCarCamera : MonoBehaviour
 
 
         playerController = playerTransform.GetComponent<RCCCarControllerV2>();
+        playerRigidbody = playerTransform.GetComponent<Rigidbody>();
 
         playerController.restartDashBoard = true;
 
@@ -305,7 +306,7 @@ public class RCCCarCamera : MonoBehaviour
         UI_GAME.Main(true);
         UI_GAME.HUD(true);
         UI_GAME.Dashboard(true);
-        Radar.main.gameObject.SetActive(false);
+        Radar.main.gameObject.SetActive(true);
 
     }
 

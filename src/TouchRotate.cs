@@ -39,6 +39,17 @@ public class TouchRotate : MonoBehaviour
 		MainMethod();
 	}
 
+	/// <summary>
+	/// A press can come on a frame without a physics step, so its start point is taken here too.
+	/// </summary>
+	void Update ()
+	{
+		if (Input.GetMouseButtonDown(0))
+		{
+			lastPos = Input.mousePosition;
+		}
+	}
+
 	void MainMethod()
 	{
 		switch (type)

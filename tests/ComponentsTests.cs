@@ -16,6 +16,18 @@ public class ComponentsTests {
         Commands.Wait(1);
         Assert.Equal(new Vector3(5, 1.5f, 0), T("Showroom/IntroCamera").position);
         Assert.False(T("Showroom/Lights/spotLeft").GetComponent<Light>().enabled);
+        // Waypoints: the first at the camera's own rotation, the next turned back past 0; then one target turned back.
+        var move = new GameObject("cam2").AddComponent<CameraMove>();
+        move.OneTarget = false; move.startMoving = true; move.speedPos = move.speedRot = 5; move.Lightings = new GameObject[0];
+        Transform P(float x, float ry) { var p = new GameObject().transform; p.position = new Vector3(x, 0, 0); p.rotation = Quaternion.Euler(0, ry, 0); return p; }
+        move.Targets = new[] { P(1, 0), P(3, 355) };
+        Commands.Wait(1);
+        Assert.InRange(move.transform.eulerAngles.y, 355f, 360f);
+        Commands.Wait(2);
+        Assert.Equal((new Vector3(3, 0, 0), 355f, false), (move.transform.position, Mathf.Round(move.transform.eulerAngles.y), move.startMoving));
+        move.OneTarget = true; move.Target = P(3, 300);
+        Commands.Wait(1);
+        Assert.InRange(move.transform.eulerAngles.y, 299.9f, 302f);
         Assert.Equal("Malice(Clone)", Car().name);
 
         float before = T("Platform").eulerAngles.y;
@@ -66,6 +78,7 @@ public class ComponentsTests {
             if (how == "touch") Input.touches.Add(new Touch { phase = TouchPhase.Moved, deltaPosition = d });
             if (how == "two") { Input.touches.Add(new Touch { phase = TouchPhase.Moved, deltaPosition = d }); Input.touches.Add(new Touch()); }
             if (how == "mouse") { Commands.Step(1); Input.mousePosition = Vector3.zero; Input.Hold(KeyCode.Mouse0, true); Commands.Step(1); Input.mousePosition = d; }
+            if (how == "late") { Commands.Step(1); Input.mousePosition = new Vector3(50, 0, 0); Input.Hold(KeyCode.Mouse0, true); Runtime.Frame(0); Input.mousePosition += d; }
             Runtime.Call(turn, "FixedUpdate");
             Input.touches.Clear(); Input.Hold(KeyCode.Mouse0, false);
             Assert.True(Quaternion.Angle(turn.platform.rotation, Car().rotation) < 0.01f);
@@ -86,6 +99,7 @@ public class ComponentsTests {
         near(new Vector3(10, 0, 0), step("mouse", new Vector3(3, 4, 0)));
         turn.axis = TouchRotate.Axis.HORIZONTAL;
         near(new Vector3(0, 350, 0), step("mouse", new Vector3(3, 4, 0)));
+        near(new Vector3(0, 350, 0), step("late", new Vector3(3, 4, 0)));
     }
 
     [Fact]

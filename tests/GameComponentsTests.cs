@@ -42,6 +42,9 @@ public class GameComponentsTests {
         var rear = Object.FindObjectOfType<RearLensFlare>().transform;
         float r = Vector3.Distance(rear.position, Camera.main.transform.position);
         Assert.Equal(Mathf.Clamp(1f - r * r / 70f, 0f, 1f), rear.GetComponent<LensFlare>().brightness, 3);
+        // A light without the optional shadow projector still switches.
+        Inspector.Set(light, "_ligth", null).SetActive(false);
+        Assert.False(light.gameObject.activeSelf);
 
         Settings.SaveGraphics(Settings.GraphicLevels.HIGH);
         StartAi();
@@ -78,7 +81,7 @@ public class GameComponentsTests {
         Assert.Contains("CAR_UI : [group alpha 0]", HostRun.Screen());
         Commands.Wait(4.1f);
         Assert.Equal(1f, Time.timeScale);
-        Assert.True(Commands.Find("UI_GAME/pnlHUD").activeSelf);
+        Assert.True(Commands.Find("UI_GAME/pnlHUD").activeSelf && radar.gameObject.activeSelf);
         Assert.DoesNotContain("[group alpha 0]", HostRun.Screen());
 
         // A wrecked car detonates, burns, sheds its hinged parts; the camera and radar move on.
@@ -91,6 +94,7 @@ public class GameComponentsTests {
         Assert.True(player.GetComponentsInChildren<ParticleSystem>().All(p => p.isPlaying));
         Assert.Null(bumper.transform.parent);
         Assert.NotSame(player, RCCCarCamera.instance.playerTransform);
+        Assert.Same(RCCCarCamera.instance.playerTransform.GetComponent<Rigidbody>(), RCCCarCamera.instance.playerRigidbody);
         Assert.Same(RCCCarCamera.instance.playerTransform, radar.transformPlayer);
         Commands.Wait(5);
         Assert.False(bumper);
