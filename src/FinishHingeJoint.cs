@@ -71,8 +71,10 @@ public class FinishHingeJoint : MonoBehaviour
     private void Update()
     {
         if (SceneManager.GetActiveScene().name == "Menu") return;
-        if (CarControlScript.isBoom == false && isCrashed == false)
+        if (CarControlScript.isBoom == true && isCrashed == false)
         {
+            // Set at once, so the part is thrown by one coroutine, not one per frame.
+            isCrashed = true;
             StartCoroutine("CrashCarAfterBoom");
         }
     }

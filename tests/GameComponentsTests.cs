@@ -86,6 +86,8 @@ public class GameComponentsTests {
 
         // A wrecked car detonates, burns, sheds its hinged parts; the camera and radar move on.
         var bumper = player.Find("Bumper").gameObject;
+        Assert.NotNull(bumper.transform.parent);
+        float bumperY = bumper.transform.position.y;
         Init.playerController.Damage(1000, null);
         Commands.Wait(0.6f);
         var blast = player.GetComponentInChildren<Explosion>();
@@ -93,6 +95,7 @@ public class GameComponentsTests {
         Assert.Equal(Color.black, blast.y);
         Assert.True(player.GetComponentsInChildren<ParticleSystem>().All(p => p.isPlaying));
         Assert.Null(bumper.transform.parent);
+        Assert.InRange(bumper.transform.position.y - bumperY, 1f, 2f);   // one nudge of 45 units/s for a frame
         Assert.NotSame(player, RCCCarCamera.instance.playerTransform);
         Assert.Same(RCCCarCamera.instance.playerTransform.GetComponent<Rigidbody>(), RCCCarCamera.instance.playerRigidbody);
         Assert.Same(RCCCarCamera.instance.playerTransform, radar.transformPlayer);

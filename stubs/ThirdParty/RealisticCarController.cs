@@ -12,7 +12,7 @@ public class RCCCarControllerV2 : MonoBehaviour {
     public static TMPro.TMP_Text SpeedText;
 
     public bool canControl, mobileController, DerbyMode, restartDashBoard, enableBar;
-    public bool isBoom = true; // true while the car is whole; hinged parts (FinishHingeJoint) fly off once it turns false
+    public bool isBoom; // set when the car explodes; hinged parts (FinishHingeJoint) then fly off
     public RCCUIController gasPedalUI, brakePedalUI, leftArrowUI, rightArrowUI;
     public WheelCollider FrontLeftWheelCollider, FrontRightWheelCollider;
     public ParticleSystem[] exhaustGas = new ParticleSystem[0];
@@ -157,7 +157,7 @@ public class RCCCarControllerV2 : MonoBehaviour {
     public void CarCrash() {
         if (crashed) return;
         crashed = true;
-        isBoom = false;
+        isBoom = true;
         canControl = false;
         gasInput = brakeInput = steerInput = 0f;
         tag = "Destroyed";
