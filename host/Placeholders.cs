@@ -65,6 +65,8 @@ public static class Placeholders {
         if (ft == typeof(GameObject)) return Child(owner, name).gameObject;
         if (typeof(Transform).IsAssignableFrom(ft)) { var ch = Child(owner, name); return ch.gameObject.AddComponent(ft); }
         if (typeof(Component).IsAssignableFrom(ft)) {
+            // A car's controller is only ever set by the code to a match's car: a blank one would drive and hit as a car.
+            if (ft == typeof(RCCCarControllerV2)) return null;
             var ct = Concrete(ft);
             if (ct == null) return null;
             var ch = Child(owner, name);

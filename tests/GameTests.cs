@@ -32,6 +32,8 @@ public class GameTests {
 
         Assert.Equal("Game", SceneManager.GetActiveScene().name);
         Assert.Equal(6, Init.targets.Count);
+        // Only the match's cars drive and hit: no blank car stands in for a reference the code sets later.
+        Assert.Equal(6, Object.FindObjectsOfType<RCCCarControllerV2>().Length);
         Assert.Equal(Color.green, Init.playerData.vehicle.bodyColor);
         Assert.Equal(5, Radar.main.transformEnemies.Count);
         Assert.Same(Init.playerTransform, RCCCarCamera.instance.playerTransform);
@@ -51,6 +53,7 @@ public class GameTests {
         Assert.True(Init.targets.Count <= 1);
         screen = HostRun.Screen();
         for (int i = 1; i <= 6; i++) Assert.Contains("ranks/rank" + i + "/txtPosition : \"" + i + "\"", screen);
+        Assert.Equal(5, Enumerable.Range(1, 6).Sum(i => int.Parse(Commands.Find("ranks/rank" + i + "/txtKills").GetComponent<TMPro.TMP_Text>().text)));
         var earned = int.Parse(Commands.Find("pnlFinish/txtCash").GetComponent<TMPro.TMP_Text>().text.Trim('+').Replace(",", ""));
         Assert.True(earned >= 50, screen);
 
