@@ -9,7 +9,7 @@ using JalleLix.Tools;
 using UnityEngine;
 
 /// <summary>
-/// J17: the host command "auth", a caller of the sign-in library Auth_FB. Each call starts on a
+/// The host command "auth", a caller of the sign-in library Auth_FB. Each call starts on a
 /// main-thread task scheduler, so Auth_FB's ContinueWith steps run here, in order, before the
 /// command answers; OnAuthChanged arrives through UnityThread in the next frame.
 /// </summary>

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using static Inspector;
 
 /// <summary>
-/// Market, ads and the reward button (J7, J11, J12) in the menu: the market window and its goods,
+/// Market, ads and the reward button in the menu: the market window and its goods,
 /// the rewarded-video button, the banner's reserved space.
 /// </summary>
 public static partial class SceneMenu {

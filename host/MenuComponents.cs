@@ -5,7 +5,7 @@ using UnityEngine.UI.Extensions;
 using static Inspector;
 
 /// <summary>
-/// J19: the menu's scene components. The showcase turntable (TouchRotate) with its lift (ChangeCar)
+/// The menu's scene components. The showcase turntable (TouchRotate) with its lift (ChangeCar)
 /// and the car ChangeItem loads from Resources; the intro camera path and its lights (CameraMove),
 /// the camera rail (CamTransform), the rig and decor rotators; the showcase panel in the car
 /// browser (styled buttons and texts, arena picker pages, the arena table sized to its rows, the

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using static Inspector;
 
 /// <summary>
-/// Customization window (J6): blur backdrop beside the window, part tabs, the colour picker's
+/// Customization window: blur backdrop beside the window, part tabs, the colour picker's
 /// sliders, the item list with its template and the price panel with the buy button.
 /// </summary>
 public static partial class SceneMenu {

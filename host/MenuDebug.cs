@@ -3,7 +3,7 @@ using static Inspector;
 using static JalleLix.Tools.Enum;
 
 /// <summary>
-/// J16: DEBUGAUTOTESTS lives with the persistent managers (its coroutines and chosen mode outlast
+/// DEBUGAUTOTESTS lives with the persistent managers (its coroutines and chosen mode outlast
 /// scene loads); DelegatesMenu is the menu scene's, re-adding its DEBUGMENU entries on each load.
 /// </summary>
 public static partial class SceneLauncher {

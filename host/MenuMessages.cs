@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using static Inspector;
 
 /// <summary>
-/// Messages, rate and promo (J13-J15). Launcher (kept across scenes): VersionChecker, PromoManager
+/// Messages, rate and promo. Launcher (kept across scenes): VersionChecker, PromoManager
 /// with its start button, panels and rewarded message, StartPromo (its view flag lasts the session).
 /// The rate panel prefab loaded from Resources.
 /// </summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using static Inspector;
 
 /// <summary>
-/// Play and matchmaking (J8): the mode buttons' parts, the AI button shown while searching online,
+/// Play and matchmaking: the mode buttons' parts, the AI button shown while searching online,
 /// UI_CORE's search timer and players line; in Launcher, MatchMaking's view.
 /// </summary>
 public static partial class SceneMenu {

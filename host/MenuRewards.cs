@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using static Inspector;
 
 /// <summary>
-/// J10: the menu's rewards button with its badge, and the rewards panel (daily day cards and the
+/// The menu's rewards button with its badge, and the rewards panel (daily day cards and the
 /// regular time reward) that RewardsDaily opens once network time is fetched.
 /// </summary>
 public static partial class SceneMenu {

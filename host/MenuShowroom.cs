@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using static Inspector;
 
 /// <summary>
-/// Showroom (J2, J3): UI_MENU's widgets grouped as the code shows and hides them. The top bar
+/// Showroom: UI_MENU's widgets grouped as the code shows and hides them. The top bar
 /// (counters, market, settings, profile) and the car browser (arrows, customization, price and buy
 /// of a locked car, the new-car slot) hide while playing; the play panel with btnPlay stays.
 /// </summary>

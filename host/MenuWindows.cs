@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using static Inspector;
 
 /// <summary>
-/// Settings and profile windows (J4, J5): each window's widgets inside its panel (hidden until
+/// Settings and profile windows: each window's widgets inside its panel (hidden until
 /// opened), its blur backdrop beside it, the graphics toggles in one group, a few avatars.
 /// </summary>
 public static partial class SceneMenu {

@@ -7,7 +7,7 @@ using JalleLix.GoogleFirebase;
 using Xunit;
 using static JalleLix.GoogleFirebase.Auth_FB;
 
-/// <summary>J17: the sign-in library Auth_FB through the host's "auth" command.</summary>
+/// <summary>The sign-in library Auth_FB through the host's "auth" command.</summary>
 public class AuthTests {
     /// <summary>Starts the host with its own device Google account; the sign-in services keep their accounts per run.</summary>
     static string Start() {

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J19 menu scene components and J20 sample components, run through the host.</summary>
+/// <summary>Menu scene components and sample components, run through the host.</summary>
 public class ComponentsTests {
     static Transform T(string path) { return Commands.Find(path).transform; }
     static Transform Car() { return ContentManager.instance.carCurrent; }

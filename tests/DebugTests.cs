@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using static JalleLix.Tools.Enum;
 
-/// <summary>J16: the debug panel's entries and DEBUGAUTOTESTS' chained bot matches.</summary>
+/// <summary>The debug panel's entries and DEBUGAUTOTESTS' chained bot matches.</summary>
 public class DebugTests {
     static string Scene { get { return SceneManager.GetActiveScene().name; } }
     static void Entry(string name) { HostRun.Do("tap \"contentItems/" + name + "\""); }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J14: MESSAGE pop-ups, the exit prompt, connection lost/restored, the store version notice.</summary>
+/// <summary>MESSAGE pop-ups, the exit prompt, connection lost/restored, the store version notice.</summary>
 public class MessagesTests {
     const string Closed = "http://127.0.0.1:1/";
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J13 rate panel and J15 promo: game counts, enable modes, the rewarded message.</summary>
+/// <summary>Rate panel and promo: game counts, enable modes, the rewarded message.</summary>
 public class PromoRateTests {
     const string Store = "market://details?id=com.example.derby";
     const string Promoted = "com.example.derby2";

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// J10: daily and regular rewards behind network time (chrony on 127.0.0.1 answers pool.ntp.org).
+/// Daily and regular rewards behind network time (chrony on 127.0.0.1 answers pool.ntp.org).
 /// Days pass through the host's "later" (saved claim times move back as for a player who waited).
 /// </summary>
 public class RewardsTests {

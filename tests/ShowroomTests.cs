@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J2 showroom and J3 buying a car, through the menu's buttons.</summary>
+/// <summary>The showroom and buying a car, through the menu's buttons.</summary>
 public class ShowroomTests {
     static bool Active(string path) { return Commands.Find(path).activeInHierarchy; }
     static string Text(string path) { return Commands.Find(path).GetComponent<TMPro.TextMeshProUGUI>().text; }

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J4 settings window and J5 profile window, opened from the menu's top bar.</summary>
+/// <summary>Settings window and profile window, opened from the menu's top bar.</summary>
 public class WindowsTests {
     static bool Active(string path) { return Commands.Find(path).activeInHierarchy; }
     static string Text(string path) { return Commands.Find(path).GetComponent<TMPro.TextMeshProUGUI>().text; }
