@@ -19,7 +19,7 @@ public class PlayerDemoBreakable : MonoBehaviour
         if (Input.GetButtonDown("Fire1"))
         {
             // Spawns one unit ahead along the player's facing, with the player's rotation.
-            Transform proj = Instantiate(projectile, transform.position + transform.forward * 1.0f, transform.rotation) as Transform;
+            Transform proj = Instantiate(projectile, transform.position + transform.forward * 1.0f, transform.rotation);
             proj.GetComponent<Rigidbody>().AddRelativeForce(Vector3.forward * 20000.0f);
         }
 

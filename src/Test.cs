@@ -96,7 +96,7 @@ public class Test : MonoBehaviour
         if (Physics.Raycast(shotPosition, out hit, 1000f))
         {
             // Spawns 3 units above the hit and removes the copy after 3 seconds.
-            GameObject newObj = (GameObject)Instantiate(Prefabs[currentNumber], hit.point + (Vector3.up * 3f), new Quaternion());
+            GameObject newObj = Instantiate(Prefabs[currentNumber], hit.point + (Vector3.up * 3f), new Quaternion());
             Destroy(newObj, 3f);
         }
     }

@@ -298,7 +298,7 @@ public class UI_PROFILE : MonoBehaviour
         float childWidth = (prefferedWidth + spacing) / countChilds;
         // Division by zero or NaN results if the content is no wider than the viewport or has no
         // children; the result is not clamped to 0..1.
-        float scrollValue = ((float)(Statistics.AvatarGet() - 1) * childWidth + viewportValue / 2f - childWidth) / (layoutHorizontalAvatar.preferredWidth - viewportValue);
+        float scrollValue = ((Statistics.AvatarGet() - 1) * childWidth + viewportValue / 2f - childWidth) / (layoutHorizontalAvatar.preferredWidth - viewportValue);
         scrollAvatar.horizontalNormalizedPosition = scrollValue;
         pnlAvatar.Show();
     }

@@ -37,8 +37,7 @@ public class VerticalContainerOptimizer : MonoBehaviour
 
         if (SceneManager.GetActiveScene().name == "Game")
         {
-            int i = 0;
-            lastItemRect = container.GetChild(i).GetComponent<RectTransform>();
+            lastItemRect = container.GetChild(0).GetComponent<RectTransform>();
         }
         else
         {
