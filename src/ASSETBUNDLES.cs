@@ -202,11 +202,11 @@ public class ASSETBUNDLES : MonoBehaviour
         };
 
         // The queue is never empty here, because the list is always built with four keys.
-        LoadBundleAsync(bundleList[loadBundleID], ab =>
+        LoadBundleAsync(bundleList[loadBundleID], bundleProgress =>
         {
-            main.LoadingProgress(ab);
+            main.LoadingProgress(bundleProgress);
             if (progress != null)
-                progress((ab + loadBundleID) / bundleList.Count);
+                progress((bundleProgress + loadBundleID) / bundleList.Count);
         },
         OnFinishedOneBundle);
     }

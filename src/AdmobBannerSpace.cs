@@ -86,7 +86,7 @@ public class AdmobBannerSpace : MonoBehaviour
             main.BannerSpace(main.isActiveBanner);
     }
 
-    float h, _h;
+    float h, bannerHeight;
     void BannerSpace(bool isActive)
     {
         isActiveBanner = isActive;
@@ -96,10 +96,10 @@ public class AdmobBannerSpace : MonoBehaviour
         float density = Screen.dpi / 160;
         // SmartBanner height follows screen height in density-independent units: up to 400 gives
         // 32, up to 720 gives 50, above that 90; any other size uses its own height.
-        _h = Admob.settings.BannerSize == AdSize.SmartBanner ? (Screen.height <= 400 * density) ? 32 : (Screen.height > 400 * density && Screen.height <= 720 * density) ? 50 : 90 : Admob.settings.BannerSize.Height;
+        bannerHeight = Admob.settings.BannerSize == AdSize.SmartBanner ? (Screen.height <= 400 * density) ? 32 : (Screen.height > 400 * density && Screen.height <= 720 * density) ? 50 : 90 : Admob.settings.BannerSize.Height;
         // At 320 dpi density is 2, so a 50 banner with reserveDistance 10 and ratio 0.5 gives
         // 50*2*1.1*0.5 = 55 canvas units; inactive gives 0.
-        h = isActive ? _h * density * (1 + (reserveDistance / 100f)) * ratioW_H : 0;
+        h = isActive ? bannerHeight * density * (1 + (reserveDistance / 100f)) * ratioW_H : 0;
 
         if (CONTENT)
         {

@@ -277,8 +277,8 @@ public class CORE : MonoBehaviour {
         StringBuilder builder = new StringBuilder();
         System.Random random = new System.Random();
         for (var i = 0; i < length; i++) {
-            char c = "0123456789"[random.Next(0, "0123456789".Length)];
-            builder.Append(c);
+            char digit = "0123456789"[random.Next(0, "0123456789".Length)];
+            builder.Append(digit);
         }
         return "Driver" + builder;
     }
@@ -300,13 +300,13 @@ public class CORE : MonoBehaviour {
     /// Any other enum value leaves the name empty. The callback replaces any one still pending.
     /// </summary>
     public static void LoadScene(SceneName scene, UnityAction call = null) {
-        string sceneS = string.Empty;
+        string sceneName = string.Empty;
         switch (scene) {
-            case SceneName.MENU: sceneS = "Menu"; break;
-            case SceneName.GAME: sceneS = "Game"; break;
+            case SceneName.MENU: sceneName = "Menu"; break;
+            case SceneName.GAME: sceneName = "Game"; break;
         }
         main.OnSceneLoadedAction = call;
-        LOADING.LoadScene(sceneS);
+        LOADING.LoadScene(sceneName);
     }
 
     public static void LoadGame(UnityAction call = null) {

@@ -8,7 +8,7 @@ public class ChangeItem : MonoBehaviour
     public Transform transformPos;
     public int CurrentCarID;
     public int CurrentArenaID;
-    private bool IsInited = false;
+    private bool isLoading = false;
     public float brightnessFlares;
 
     private void Awake()
@@ -39,10 +39,10 @@ public class ChangeItem : MonoBehaviour
 
     public void LoadCar(int id)
     {
-        // IsInited blocks a second load while the coroutine waits. CreateCar clears it.
-        if (CurrentCarID == id || IsInited)
+        // isLoading blocks a second load while the coroutine waits. CreateCar clears it.
+        if (CurrentCarID == id || isLoading)
             return;
-        IsInited = true;
+        isLoading = true;
         StartCoroutine(StartLoading(id));
     }
 
@@ -79,7 +79,7 @@ public class ChangeItem : MonoBehaviour
         ContentManager.instance.carCurrent.SetPositionAndRotation(transformPos.position, transformPos.rotation);
         
         CurrentCarID = id;
-        IsInited = false;
+        isLoading = false;
     }
 
     public void CarPlus()

@@ -249,29 +249,29 @@ public class CUSTOMIZATION : MonoBehaviour
     {
         // Below full damage gloss falls from 1 to 0.75 as damage rises, e.g. 0.4 damage gives
         // 0.85; at 1 or more reflections go to 0 and base gloss to 0.5.
-        float reflectionOn = damage < 1f ? Mathf.Lerp(0.75f, 1f, 1 - damage) : 0f;
-        float overlayOn = damage < 1f ? Mathf.Lerp(0.75f, 1f, 1 - damage) : 0.5f;
+        float reflectionGloss = damage < 1f ? Mathf.Lerp(0.75f, 1f, 1 - damage) : 0f;
+        float baseGloss = damage < 1f ? Mathf.Lerp(0.75f, 1f, 1 - damage) : 0.5f;
 
         if (damage >= 1f) meshBody.materials[matBody].SetTexture("_MainTex", texCrashed);
-        meshBody.materials[matBody].SetFloat("_Glossiness", overlayOn);
-        meshBody.materials[matBody].SetFloat("_ReflectionGlossiness", reflectionOn);
-        meshBody.materials[matBody].SetFloat("_OverlayGlossiness", reflectionOn);
+        meshBody.materials[matBody].SetFloat("_Glossiness", baseGloss);
+        meshBody.materials[matBody].SetFloat("_ReflectionGlossiness", reflectionGloss);
+        meshBody.materials[matBody].SetFloat("_OverlayGlossiness", reflectionGloss);
 
         // A carbon hood keeps its own carbon texture and gloss when damaged.
         if (isHood && settings.hoodStyle != CAR_PARTS_STYLE.CARBON_GLOSSY)
         {
             if (damage >= 1f) meshHood.materials[matHood].SetTexture("_MainTex", texCrashed);
-            meshHood.materials[matHood].SetFloat("_Glossiness", overlayOn);
-            meshHood.materials[matHood].SetFloat("_ReflectionGlossiness", reflectionOn);
-            meshHood.materials[matHood].SetFloat("_OverlayGlossiness", reflectionOn);
+            meshHood.materials[matHood].SetFloat("_Glossiness", baseGloss);
+            meshHood.materials[matHood].SetFloat("_ReflectionGlossiness", reflectionGloss);
+            meshHood.materials[matHood].SetFloat("_OverlayGlossiness", reflectionGloss);
         }
 
         if (isSpoiler)
         {
             if (damage >= 1f) meshSpoiler.materials[matSpoiler].SetTexture("_MainTex", texCrashed);
-            meshSpoiler.materials[matSpoiler].SetFloat("_Glossiness", overlayOn);
-            meshSpoiler.materials[matSpoiler].SetFloat("_ReflectionGlossiness", reflectionOn);
-            meshSpoiler.materials[matSpoiler].SetFloat("_OverlayGlossiness", reflectionOn);
+            meshSpoiler.materials[matSpoiler].SetFloat("_Glossiness", baseGloss);
+            meshSpoiler.materials[matSpoiler].SetFloat("_ReflectionGlossiness", reflectionGloss);
+            meshSpoiler.materials[matSpoiler].SetFloat("_OverlayGlossiness", reflectionGloss);
         }
     }
 

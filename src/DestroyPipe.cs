@@ -14,10 +14,10 @@ public class DestroyPipe : MonoBehaviour
 
         if (other.collider.GetComponent<Rigidbody>())
         {
-            Rigidbody tmp = other.collider.GetComponent<Rigidbody>();
+            Rigidbody hitBody = other.collider.GetComponent<Rigidbody>();
 
             // A pipe breaks when mass times relative speed exceeds 500; mass 10 at 60 gives 600.
-            if (tmp.mass * other.relativeVelocity.magnitude > 500)
+            if (hitBody.mass * other.relativeVelocity.magnitude > 500)
             {
                 DestroyPipes();
             }

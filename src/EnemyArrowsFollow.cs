@@ -11,7 +11,7 @@ public class EnemyArrowsFollow : MonoBehaviour
     private float rotX;
     private float rotY;
     private float rotZ;
-    private Texture2D text;
+    private Texture2D texture;
     /// <summary>
     /// Cleared after the first repaint so the 512x512 fill runs only once.
     /// </summary>
@@ -34,20 +34,20 @@ public class EnemyArrowsFollow : MonoBehaviour
         }
         else if(OneUpdate)
         {
-            text = new Texture2D(512, 512);
-            GetComponent<Renderer>().material.mainTexture = text;
+            texture = new Texture2D(512, 512);
+            GetComponent<Renderer>().material.mainTexture = texture;
 
             Color color = new Color(0.453f, 0.453f, 0.453f, 0.15f);
 
-            for (int y = 0; y < text.height; y++)
+            for (int y = 0; y < texture.height; y++)
             {
-                for (int x = 0; x < text.width; x++)
+                for (int x = 0; x < texture.width; x++)
                 {
-                    text.SetPixel(x, y, color);
+                    texture.SetPixel(x, y, color);
                 }
             }
 
-            text.Apply();
+            texture.Apply();
             OneUpdate = false;
         }
     }

@@ -9,10 +9,10 @@ public class MUD : MonoBehaviour {
 
     void OnCollisionEnter(Collision other) {
         if (other.gameObject.layer == LayerMask.NameToLayer("Vehicle") && other.gameObject.GetComponent<PlayerInfo>()) {
-            var perc = UnityEngine.Random.Range(128, 255) / 255f;
+            var grey = UnityEngine.Random.Range(128, 255) / 255f;
             // About one hit in five takes the vehicle's body colour. Otherwise it takes a grey
             // from 128/255 to 254/255.
-            var _color = UnityEngine.Random.value > 0.8f ? other.gameObject.GetComponent<PlayerInfo>().data.vehicle.bodyColor : new Color(perc, perc, perc, 1f);
+            var hitColor = UnityEngine.Random.value > 0.8f ? other.gameObject.GetComponent<PlayerInfo>().data.vehicle.bodyColor : new Color(grey, grey, grey, 1f);
 
         }
     }

@@ -9,7 +9,7 @@ public class MainArrowFollow : MonoBehaviour
     private float rotX;
     private float rotY;
     private float rotZ;
-    private Texture2D text;
+    private Texture2D texture;
     private bool OneUpdate = true;
 
     private void Start()
@@ -47,20 +47,20 @@ public class MainArrowFollow : MonoBehaviour
         }
         else if (name == "PlayerArrow" && OneUpdate)
         {
-            text = new Texture2D(512, 512);
-            GetComponent<Renderer>().material.mainTexture = text;
+            texture = new Texture2D(512, 512);
+            GetComponent<Renderer>().material.mainTexture = texture;
 
             Color color = new Color(0.453f, 0.453f, 0.453f, 0.25f);
 
-            for (int y = 0; y < text.height; y++)
+            for (int y = 0; y < texture.height; y++)
             {
-                for (int x = 0; x < text.width; x++)
+                for (int x = 0; x < texture.width; x++)
                 {
-                    text.SetPixel(x, y, color);
+                    texture.SetPixel(x, y, color);
                 }
             }
 
-            text.Apply();
+            texture.Apply();
             OneUpdate = false;
         }
     }

@@ -493,8 +493,8 @@ public class MatchMaking : MonoBehaviour
         }
 
         string msg = string.Empty;
-        int num = System.Convert.ToInt32(codeAndMsg[0]);
-        switch (num)
+        int errorCode = System.Convert.ToInt32(codeAndMsg[0]);
+        switch (errorCode)
         {
             case ErrorCode.GameDoesNotExist:
                 msg = "Room does not exist.";
@@ -504,7 +504,7 @@ public class MatchMaking : MonoBehaviour
                 msg = codeAndMsg[1].ToString();
                 break;
         }
-        Debug.Log("R.ON PHOTON JOIN ROOM FAILED. Error " + num + ": " + msg);
+        Debug.Log("R.ON PHOTON JOIN ROOM FAILED. Error " + errorCode + ": " + msg);
     }
 
     /// <summary>

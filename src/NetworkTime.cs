@@ -34,10 +34,10 @@ public class NetworkTime
         {
             // On a failed lookup or exchange this returns default(DateTime), and the failure has
             // already been reported.
-            DateTime _t = GetNetwordTime();
-            if (_t != default(DateTime))
+            DateTime networkTime = GetNetwordTime();
+            if (networkTime != default(DateTime))
             {
-                UpdatedTime = _t;
+                UpdatedTime = networkTime;
                 SecondsBeforeUpdate = UnityEngine.Time.realtimeSinceStartup;
 
                 OnUpdate(true);

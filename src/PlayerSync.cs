@@ -33,10 +33,10 @@ public class PlayerSync : Photon.MonoBehaviour {
         var position = correctPlayerPos + currentVelocity * (Time.time - updateTime);
 
         float dist = Vector3.Distance(transform.position, position);
-        float timeScale = fixedTime ? Time.fixedDeltaTime : Time.deltaTime;
+        float deltaTime = fixedTime ? Time.fixedDeltaTime : Time.deltaTime;
         // With a 0.02 s fixed step and tickInt 5, the factor is 0.1, closing 10% of the gap per
         // step. While interpolation is paused it is 1, which snaps.
-        float tickFactor = ignoreInterpolation ? 1.0f : timeScale * tickInt;
+        float tickFactor = ignoreInterpolation ? 1.0f : deltaTime * tickInt;
         // Beyond 15 units the car jumps straight to the received pose.
         if (dist < 15.0f) {
             transform.rotation = Quaternion.Lerp(transform.rotation, correctPlayerRot, tickFactor);

@@ -110,17 +110,17 @@ public class PlayersPool : MonoBehaviour{
 	/// matches the order Add keeps.
 	/// </summary>
 	public static int GetID(int networkID){
-		var ret=-2;
+		var index=-2;
 		if(Game.IsOnline && Players.Count<PhotonNetwork.playerList.Length){//if current player list have not all players - check it minus one
 			var list=PhotonNetwork.playerList.OrderBy(x => x.ID).ToList();
-			foreach(var i in list)
-				if(i.ID==networkID)
-					ret=list.IndexOf(i);
+			foreach(var photonPlayer in list)
+				if(photonPlayer.ID==networkID)
+					index=list.IndexOf(photonPlayer);
 		}else
-			foreach(var i in Players)
-				if(i.player.networkID==networkID)
-					ret=Players.IndexOf(i);
-		return ret;
+			foreach(var data in Players)
+				if(data.player.networkID==networkID)
+					index=Players.IndexOf(data);
+		return index;
 	}
 
 	public static bool IsPlayerExist(int networkID){

@@ -66,13 +66,13 @@ public class RCCCarCamera : MonoBehaviour
 
         // Forward speed in the car's local space, times 3. Below -2 the car counts as reversing
         // and the camera swings round to face its front.
-        float num4 = playerRigidbody.transform.InverseTransformDirection(playerRigidbody.velocity).z * 3.0f;
+        float forwardSpeed = playerRigidbody.transform.InverseTransformDirection(playerRigidbody.velocity).z * 3.0f;
         float wantedRotationAngle = playerTransform.eulerAngles.y;
         float wantedHeight = playerTransform.position.y + height;
         float currentRotationAngle = transform.eulerAngles.y;
         float currentHeight = transform.position.y;
 
-        if (num4 < -2.0f)
+        if (forwardSpeed < -2.0f)
             wantedRotationAngle = playerTransform.eulerAngles.y + 180.0f;
 
         // When time is scaled, as in slow motion, a fixed 0.01 step keeps the damping moving

@@ -146,9 +146,9 @@ public class Radar : MonoBehaviour
                 colors[4] = new Color(Random.Range(0, 255) / 255f, 1f, 0f, ArrowsTransparency);
                 colors[5] = new Color(Random.Range(128, 255) / 255f, 0f, 1f, ArrowsTransparency);
 
-                int tmp = Random.Range(0, colors.Length);
-                arrow.GetComponent<Renderer>().material.color = colors[tmp];
-                borderArrow.GetComponent<Renderer>().material.color = colors[tmp];
+                int colorIndex = Random.Range(0, colors.Length);
+                arrow.GetComponent<Renderer>().material.color = colors[colorIndex];
+                borderArrow.GetComponent<Renderer>().material.color = colors[colorIndex];
             }
             else
             {

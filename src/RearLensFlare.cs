@@ -3,21 +3,21 @@ using UnityEngine;
 public class RearLensFlare : MonoBehaviour {
 
     LensFlare lf;
-    float sb;
+    float startBrightness;
     float distance;
 
     // Use this for initialization
     void Start() {
         lf = GetComponent<LensFlare>();
-        sb = lf.brightness;
+        startBrightness = lf.brightness;
     }
 
     // Update is called once per frame
     void Update() {
         distance = Vector3.Distance(Camera.main.transform.position, transform.position);
-        // Brightness falls with the square of distance. With sb 1 the flare is gone beyond about
+        // Brightness falls with the square of distance. With startBrightness 1 the flare is gone beyond about
         // 8.4 units (sqrt 70).
-        lf.brightness = Mathf.Clamp(sb-distance*distance/70, 0, sb);
+        lf.brightness = Mathf.Clamp(startBrightness-distance*distance/70, 0, startBrightness);
     }
 
 }

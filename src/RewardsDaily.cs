@@ -265,9 +265,9 @@ public class RewardsDaily : MonoBehaviour
         {
             // Finds the highest car index with "opencar" set to 1 and offers the next one.
             int lastOpenedCar = 0;
-            int lastProtectItem = ContentManager.NamesCar.Count - 1;
+            int lastCarIndex = ContentManager.NamesCar.Count - 1;
 
-            for (int i = lastProtectItem; i >= 0; i--)
+            for (int i = lastCarIndex; i >= 0; i--)
             {
                 if (PlayerPrefs.GetInt("opencar" + i) == 1)
                 {
@@ -278,16 +278,16 @@ public class RewardsDaily : MonoBehaviour
 
             // When the top car is already open, the highest locked car below it is offered
             // instead; if all are open, Count is returned, which AvailableRewardedCar rejects.
-            if (lastOpenedCar == lastProtectItem)
+            if (lastOpenedCar == lastCarIndex)
             {
-                for (int j = lastProtectItem - 1; j >= 0; j--)
+                for (int j = lastCarIndex - 1; j >= 0; j--)
                 {
                     if (PlayerPrefs.GetInt("opencar" + j) == 0)
                     {
                         return j;
                     }
                 }
-                return lastProtectItem + 1;
+                return lastCarIndex + 1;
             }
             return lastOpenedCar + 1;
         }

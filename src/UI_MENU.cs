@@ -518,7 +518,7 @@ public class UI_MENU : MonoBehaviour
     {
         _CarArrayID = arrayID;
         carSelectType = CARS.CarGet(carsInfo[arrayID].id) ? CarSelectType.UNLOCKED : CarSelectType.LOCKED;
-        cars.ForEach(data => { data.gameObject.SetActive(false); });
+        cars.ForEach(car => { car.gameObject.SetActive(false); });
         goNewCar.SetActive(false);
 
         cars[arrayID].transform.position = carPos.transform.position;
@@ -533,7 +533,7 @@ public class UI_MENU : MonoBehaviour
     void SelectNewCar()
     {
         carSelectType = CarSelectType.NEWCAR;
-        cars.ForEach(data => { data.gameObject.SetActive(false); });
+        cars.ForEach(car => { car.gameObject.SetActive(false); });
         goNewCar.SetActive(true);
         CarUI();
         StartPromo.Show();

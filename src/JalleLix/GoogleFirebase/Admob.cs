@@ -190,10 +190,10 @@ namespace JalleLix.GoogleFirebase
             /// </summary>
             public void NextAd(List<BannerTypes> customOrderedList = null)
             {
-                var util = customOrderedList ?? AdmobSettings.Instance.bannerTypePriorities;
+                var priorities = customOrderedList ?? AdmobSettings.Instance.bannerTypePriorities;
 
                 var list = new List<GoogleMobileAds.Api.AdSize>();
-                foreach (var item in util)
+                foreach (var item in priorities)
                 {
                     list.Add(BannerSizeDictionary[item]);
                 }

@@ -60,7 +60,7 @@ namespace JalleLix.Tools
             {
                 // Starts as a 1x1 texture; on iPhone and every other platform but Android it stays
                 // that way.
-                Texture2D AppIcon = new Texture2D(1, 1, TextureFormat.ARGB32, false);
+                Texture2D iconTexture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
                 switch (Application.platform)
                 {
                     case RuntimePlatform.IPhonePlayer:
@@ -73,12 +73,12 @@ namespace JalleLix.Tools
                         // The icon bytes come from a Java plugin class, which must be in the
                         // Android build; LoadImage then resizes the texture to the decoded icon.
                         byte[] iconBytes = androidAppIcon.CallStatic<byte[]>("getIcon", packageManager, Application.identifier);
-                        AppIcon.LoadImage(iconBytes);
+                        iconTexture.LoadImage(iconBytes);
                         break;
                 }
 
                 // The sprite covers the whole texture and is centred on its pivot.
-                return Sprite.Create(AppIcon, new Rect(0, 0, AppIcon.width, AppIcon.height), new Vector2(0.5f, 0.5f));
+                return Sprite.Create(iconTexture, new Rect(0, 0, iconTexture.width, iconTexture.height), new Vector2(0.5f, 0.5f));
             }
         }
     }
